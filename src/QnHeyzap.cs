@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class QnHeyzap : MonoBehaviour
+{
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }   
+}
