@@ -24,6 +24,7 @@ public class LogoSubtitle : MonoBehaviour
         {
             Debug.LogError("gameNum not in correct format!");
         }
+        QnGame.Instance.LocalizationLoaded += new QnGame.LocalizationLoadedEventHandler(ChangeSubtitle);
     }
 
     void ChangeSubtitle()

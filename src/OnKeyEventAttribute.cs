@@ -7,7 +7,7 @@ using UnityEngine;
 [AttributeUsage(AttributeTargets.Method, AllowMultiple=true)]
 public class OnKeyEventAttribute : Attribute
 {
-	private static KeyCode _keyCode;
+	private KeyCode _keyCode;
 	
 	public OnKeyEventAttribute(KeyCode keyCode)
 	{

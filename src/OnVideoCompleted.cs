@@ -6,7 +6,7 @@ using System;
 [AttributeUsage(AttributeTargets.Method, AllowMultiple=true)]
 public class OnVideoCompleted : Attribute
 {
-	public static string _videoObjectName;
+	public string _videoObjectName;
 	
     public OnVideoCompleted(string videoObjectName)
 	{

@@ -644,6 +644,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		// leaving the last frame visible.
 		_videoPlayer.loopPointReached += _videoPlayer_loopPointReached;
 		SceneManager.sceneLoaded += SceneWasLoaded;
+		TGlobalSingleton<QnPurchasing>.Instance.PurchasedFullGame += UnlockedGame;
 		_facebookBtn.Hide(0f, true);
 		// Desktop players and buyers never see the buy button. The Facebook check below runs
 		// afterwards and can show it again.

@@ -1,0 +1,78 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// A chapter ("case") marker on the main-menu map, element "case_NN". Its pointer events go to
+/// SceneMainMenu through its element's QnEvent.
+/// </summary>
+public class QnCase : MonoBehaviour
+{
+	public enum CaseState
+	{
+		LOCKED = 0,
+		UNLOCKED = 1
+	}
+
+	// Chapter number; taken from the "case_NN" name when left at 0.
+	public int caseIndex;
+	public CaseState currentState = CaseState.LOCKED;
+	// Where the popup is placed when the case is tapped.
+	public GameObject popupAttacher;
+	public TextMeshPro starCountText;
+	public QnElement star;
+	// Lock overlay hidden once the case is unlocked (optional).
+	public QnElement lockElement;
+
+	private void Awake()
+	{
+		if (caseIndex == 0)
+		{
+			int index;
+			string objectName = gameObject.name;
+			if (objectName.StartsWith("case_") && int.TryParse(objectName.Substring(5), out index))
+			{
+				caseIndex = index;
+			}
+		}
+	}
+
+	public void Unlock()
+	{
+		currentState = CaseState.UNLOCKED;
+		if (lockElement != null)
+		{
+			lockElement.Hide();
+		}
+		UpdateStarCount();
+	}
+
+	/// <summary>
+	/// Shows the chapter's earned and available stars, e.g. "7/15".
+	/// </summary>
+	public void UpdateStarCount()
+	{
+		if (starCountText == null)
+		{
+			return;
+		}
+		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
+		if (globals == null)
+		{
+			return;
+		}
+		string chapter = caseIndex.ToString("D2");
+		starCountText.text = globals.GetCaseStarCount(chapter) + "/" + globals.GetCaseTotalStarCount(chapter);
+	}
+
+	/// <summary>
+	/// A completed chapter opens no popup; the case only plays its feedback animation.
+	/// </summary>
+	public void ClickedOnFinishedChapter()
+	{
+		QnElement element = GetComponent<QnElement>();
+		if (element != null)
+		{
+			element.Animate(1);
+		}
+	}
+}

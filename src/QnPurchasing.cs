@@ -1,0 +1,60 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The full-game purchase through the store. PurchasedFullGame is raised once the game is
+/// unlocked.
+/// </summary>
+public class QnPurchasing : TGlobalSingleton<QnPurchasing>
+{
+	public event Action PurchasedFullGame;
+
+	public void BuyFullGame()
+	{
+		Store.FullGameStore.Purchase(delegate(bool paid)
+		{
+			if (paid)
+			{
+				SetPurchaedFullGame();
+			}
+			else
+			{
+				Debug.Log("Full game purchase not completed");
+			}
+		});
+	}
+
+	/// <summary>
+	/// Marks the full game as bought, hides the HUD's purchase button, saves the globals and
+	/// raises PurchasedFullGame.
+	/// </summary>
+	public void SetPurchaedFullGame()
+	{
+		TGlobalSingleton<QnGlobals>.Instance.fullGamePurchased = true;
+
+		if (FindObjectOfType<QnHudController>() != null)
+		{
+			TPlainSingleton<QnHudController>.Instance.HidePurchaseFullGameButton();
+		}
+
+		QnGame game = TGlobalSingleton<QnGame>.Instance;
+		if (game != null && game._saveManager != null)
+		{
+			game._saveManager.SaveGameGlobals();
+		}
+
+		Debug.Log("Full game purchased");
+		if (PurchasedFullGame != null)
+		{
+			// The purchase is already recorded; a failing listener must not undo the caller's flow.
+			try
+			{
+				PurchasedFullGame();
+			}
+			catch (Exception ex)
+			{
+				Debug.LogError("PurchasedFullGame listener failed: " + ex);
+			}
+		}
+	}
+}

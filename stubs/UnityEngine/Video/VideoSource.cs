@@ -1,0 +1,9 @@
+// Stands in for UnityEngine.Video.VideoSource: where a VideoPlayer takes its video from.
+namespace UnityEngine.Video
+{
+    public enum VideoSource
+    {
+        VideoClip = 0,
+        Url = 1
+    }
+}
