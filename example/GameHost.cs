@@ -112,18 +112,44 @@ public static class GameHost
 	/// </summary>
 	public static QnHudController BuildHud(GameObject hud)
 	{
-		QnHudController controller = hud.AddComponent<QnHudController>();
+		// Below the HUD's root: the magnet's collider is moved up beside the controller.
+		QnHudController controller = Child(hud, "canvas").AddComponent<QnHudController>();
+		// The flyaway pool is every child of its holder, so the holder gets no placeholders.
+		controller._hoFlyawayHolder = Child(hud, "_hoFlyawayHolder").AddComponent<QnElement>();
 		EngineHost.FillPlaceholders(controller);
 		controller._hoItems = new TMPro.TextMeshProUGUI[4];
 		controller._hoSilItems = new QnElement[4];
 		controller._ho = new GameObject[4];
 		for (int i = 0; i < 4; i++)
 		{
-			controller._hoItems[i] = Child(hud, "ho_item_" + i).AddComponent<TMPro.TextMeshProUGUI>();
-			controller._hoItems[i].gameObject.AddComponent<Animator>();
-			controller._hoSilItems[i] = Element(hud, "ho_sil_item_" + i);
+			// A slot animates its item name and silhouette (their parent's animator).
 			controller._ho[i] = Child(hud, "ho_" + i);
-			Child(controller._hoFlyawayHolder.gameObject, "flyaway_" + i);
+			controller._ho[i].AddComponent<Animator>();
+			controller._ho[i].transform.position = new Vector3(660f + 200f * i, 60f, 0f);
+			controller._hoItems[i] = Child(controller._ho[i], "ho_item_" + i).AddComponent<TMPro.TextMeshProUGUI>();
+			controller._hoSilItems[i] = Element(controller._ho[i], "ho_sil_item_" + i);
+			// A flyaway: its particles, a trail and a burst.
+			GameObject flyaway = Child(controller._hoFlyawayHolder.gameObject, "flyaway_" + i);
+			flyaway.AddComponent<ParticleSystem>();
+			Child(flyaway, "trail").AddComponent<ParticleSystem>();
+			Child(flyaway, "burst").AddComponent<ParticleSystem>();
+		}
+		// The location panel and the score dialog lie deeper than placeholders go.
+		QnLocationInfo locationInfo = controller._hoSearch._qnLocationInfo;
+		EngineHost.FillPlaceholders(locationInfo);
+		locationInfo.stars = new QnElement[QnGlobals.STARS_PER_LOCATION];
+		for (int i = 0; i < locationInfo.stars.Length; i++)
+		{
+			locationInfo.stars[i] = Element(locationInfo.gameObject, "star_" + i);
+		}
+		locationInfo.playButton.gameObject.AddComponent<QnEvent>();
+		EngineHost.FillPlaceholders(controller._hoScoreInfo._qnHoScoreInfo);
+		Child(hud, "magnet_hud").AddComponent<QnEvent>();
+		controller._hint.gameObject.AddComponent<QnElement>();
+		// Overlays of a round start hidden.
+		foreach (QnElement overlay in new[] { controller._scrambleTutorial, controller._hoPausedMenu, controller._hintMarker, controller._hint._hintGlow, controller._tutorialCircles, controller._tutorialArrow, controller._tutorialBox, controller._tutorialBoxLarge, controller._hoMagnetTutorial, controller.skipTutorialButton, controller._hoBarHolder })
+		{
+			overlay.Hide(0f, true);
 		}
 		controller._mainMenu = new GameObject[] { Child(hud, "main_menu_0") };
 		controller._objectiveIcons = new Sprite[5];
@@ -138,8 +164,11 @@ public static class GameHost
 		controller._objectives.objectives = new QnElement[3];
 		for (int i = 0; i < 3; i++)
 		{
-			controller._objectives.objectives[i] = Element(controller._objectives.gameObject, "objective_" + i);
-			AddFilled<QnObjective>(controller._objectives.objectives[i].gameObject);
+			// A slot is its own button and objective, as QnObjective.Start expects.
+			QnElement slot = Element(controller._objectives.gameObject, "objective_" + i);
+			slot.gameObject.AddComponent<QnEvent>();
+			slot._qnObjective = AddFilled<QnObjective>(slot.gameObject);
+			controller._objectives.objectives[i] = slot;
 		}
 		return controller;
 	}

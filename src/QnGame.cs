@@ -16,6 +16,7 @@ public class QnGame : TGlobalSingleton<QnGame>
 
 	private const string DEFAULT_LANGUAGE = "English";
 	private const int LAST_CHAPTER = 20;
+	private const int NEW_GAME_ENERGY = 30;
 
 	public QnSaveManager _saveManager;
 	public Dictionary<string, QnScene> _registeredScenes = new Dictionary<string, QnScene>();
@@ -129,6 +130,11 @@ public class QnGame : TGlobalSingleton<QnGame>
 		if (hud != null && hud._videoPlayer != null)
 		{
 			hud._videoPlayer.loopPointReached += OnCutsceneEnded;
+		}
+		// Nothing else sets the cap: a new game starts with a full bar, a loaded save overwrites both.
+		if (hud != null)
+		{
+			hud.MaxEnergy = hud.Energy = NEW_GAME_ENERGY;
 		}
 	}
 

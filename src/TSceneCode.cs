@@ -61,7 +61,7 @@ public class TSceneCode : QnBehaviour
 	protected float MAXSCALE = 5.0f;
 	protected bool _canScale = false;
 	protected bool _scaling = false;
-	protected Vector3 _holderScale;
+	protected Vector3 _holderScale = Vector3.one;
 	protected float _touchDelta = 0.0f;
 	protected float minPinchSpeed = 5.0f;
 	protected float varianceInDistances = 5.0f;
@@ -1454,8 +1454,8 @@ public class TSceneCode : QnBehaviour
 				}
 				else if(hoElements[i].isClueItem == false)
 				{
-					// Items beyond the HUD slots are VISIBLE but disabled. SetNextHoItem later
-					// promotes DISABLED items, not VISIBLE ones, as items are found.
+					// Items beyond the HUD slots are VISIBLE but disabled until SetNextHoItem
+					// promotes them, in list order, as items are found.
 					hoElements[i].state = QnHoItem.HoItemState.VISIBLE;
 					hoElements[i].Disable();
 					_hoElementsSet++;
@@ -1473,8 +1473,7 @@ public class TSceneCode : QnBehaviour
 				}
 				continue;
 			}
-			// Items past hoItemCount stay disabled. SetNextHoItem activates them in list order
-			// when a found item frees a HUD slot.
+			// Items past hoItemCount stay disabled: they are not part of this round.
 			if(hoElements[i].isClueItem == false)
 			{
 				DisableHoItem(hoElements[i]);
@@ -1510,8 +1509,7 @@ public class TSceneCode : QnBehaviour
 							// first entries.
 							hoElements[j].Disable();
 							// The displaced item inherits the tutorial item's old state, so a
-							// DISABLED tutorial item leaves its replacement in the
-							// later-activation pool.
+							// DISABLED tutorial item leaves its replacement out of the round.
 							if(state == QnHoItem.HoItemState.DISABLED)
 							{
 								hoElements[j].state = QnHoItem.HoItemState.DISABLED;
@@ -1704,7 +1702,7 @@ public class TSceneCode : QnBehaviour
 		Sprite sprite = null;
 		for(int i = 0; i < hoElements.Count; i++)
 		{
-			if(hoElements[i].state == QnHoItem.HoItemState.DISABLED && hoElements[i] != item)
+			if(hoElements[i].state == QnHoItem.HoItemState.VISIBLE && hoElements[i] != item)
 			{
 				hoElements[i].state = QnHoItem.HoItemState.ACTIVE;
 				if(TGlobalSingleton<QnGlobals>.Instance.selectedLocation.type != QnGlobals.HoType.COLLECTION)

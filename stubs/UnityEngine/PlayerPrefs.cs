@@ -1,7 +1,7 @@
 // Stands in for UnityEngine.PlayerPrefs: int/float/string preferences kept in the file
 // PlayerPrefs.txt under Application.persistentDataPath, one "key=type:value" line each.
-// The file is read on first use (and again when the folder or the file changed behind its back)
-// and written on every change.
+// The file is read on first use (and again when the folder changed or the file was rewritten
+// behind its back; a deleted file leaves the prefs as they were) and written on every change.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -93,7 +93,8 @@ namespace UnityEngine
         private static void EnsureLoaded()
         {
             string file = CurrentFile();
-            if (file == _loadedFile && Stamp(file) == _loadedStamp)
+            // Unity keeps the prefs apart from the persistent folder.
+            if (file == _loadedFile && (Stamp(file) == _loadedStamp || Stamp(file) == DateTime.MinValue))
             {
                 return;
             }

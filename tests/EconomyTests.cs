@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class EconomyTests : GameTest
+{
+	static string Anim(QnElement e) => e.GetComponent<Animator>().currentStateName;
+
+	[Fact]
+	public void EnergyRegeneratesOnePointEvery120Seconds()
+	{
+		Boot();
+		int max = Hud.MaxEnergy;
+		Assert.True(max > 0, "a new game has an energy cap");
+		Assert.Equal(max, Hud.Energy);
+		Assert.False(Hud._timerHolder.activeSelf);
+
+		Assert.True(Hud.SpendEnergy(2));
+		EngineHost.RunFor(0.5f);
+		Assert.True(Hud._timerHolder.activeSelf);
+		Assert.Equal("1:59", Hud._time.text);
+		EngineHost.RunFor(44f, 0.5f);
+		Assert.Equal("1:15", Hud._time.text);
+		EngineHost.RunFor(75f, 0.5f);
+		Assert.Equal(max - 1, Hud.Energy);
+		Assert.True(Hud._timerHolder.activeSelf);
+		EngineHost.RunFor(121f, 0.5f);
+		Assert.Equal(max + "/" + max, Hud._energy.text);
+		Assert.False(Hud._timerHolder.activeSelf);
+	}
+
+	// Saved with 20 of 30 energy and 50 s left on the countdown.
+	[Theory]
+	[InlineData(300, 23, true, "1:49")]
+	[InlineData(86400, 30, false, null)]
+	public void EnergyRegeneratesForTheTimeTheGameWasClosed(int secondsAgo, int energy, bool counting, string countdown)
+	{
+		Boot();
+		MemoryStream ms = new MemoryStream();
+		QnBinaryWriter w = new QnBinaryWriter(ms, "hud");
+		w.WriteInt(30);
+		w.WriteInt(30);
+		w.WriteInt(20);
+		w.WriteBool(true);
+		w.WriteInt(50);
+		w.WriteString(DateTime.UtcNow.AddSeconds(-secondsAgo).ToString());
+		w.WriteInt(0);
+		w.WriteInt(0);
+		w.Close();
+
+		Hud.Deserialize(QnSaveState.SAVEGAME_VERSION, new QnBinaryReader(new MemoryStream(ms.ToArray()), null));
+		EngineHost.Frame();
+
+		Assert.Equal(energy, Hud.Energy);
+		Assert.Equal(counting, Hud.EnergyTimerActive);
+		if (counting)
+		{
+			Assert.Equal(countdown, Hud._time.text);
+		}
+	}
+
+	[Fact]
+	public void SpendingMoreThanHeldIsRefusedWithTheOutOfDialog()
+	{
+		Boot();
+		Globals.CurrentChapter = Globals.LastChapter = 1;
+		QnElement dialog = Hud._outOfStuff;
+
+		Hud.Energy = 3;
+		QnLocationInfo panel = Hud._hoSearch._qnLocationInfo;
+		panel.SetInfo("loc", "10", 0, 0, 0);
+		EngineHost.Click(panel.playButton.gameObject);
+		Assert.Equal(3, Hud.Energy);
+		Assert.Equal("anim_05", Anim(dialog));
+		Assert.True(Game.disabledInput);
+		EngineHost.RunFor(1.1f);
+		Assert.False(Game.disabledInput);
+
+		QnShopItem item = Hud._outOfHelpShopItem._qnShopItem;
+		item.SetShopItem(new QnShopItemInfo { price = Hud.Coins + 1, amount = 5, rewardType = QnDailyReward.RewardType.HINT });
+		int coins = Hud.Coins, hints = Hud.Hint;
+		item.Buy();
+		Assert.Equal(coins, Hud.Coins);
+		Assert.Equal(hints, Hud.Hint);
+		Assert.Equal("anim_04", Anim(dialog));
+
+		Hud.UpdateStars(1);
+		QnObjective slot = Hud._objectives.objectives[0]._qnObjective;
+		Objective objective = new Objective { name = "o", starCount = 2, chapter = 1, currentState = Objective.ObjectiveState.ACTIVE };
+		slot.SetObjective(objective, null);
+		EngineHost.RunFor(1.1f);
+		EngineHost.Click(slot.gameObject);
+		Assert.Equal(1, Hud.Stars);
+		Assert.Equal(Objective.ObjectiveState.ACTIVE, objective.currentState);
+		Assert.Equal("anim_03", Anim(dialog));
+	}
+
+	[Fact]
+	public void RewardWindowAwardsARandomRewardAndQnRewardShowsItsText()
+	{
+		Boot();
+		QnReward view = Hud.GetComponentInChildren<QnReward>() ?? GameHost.AddFilled<QnReward>(GameHost.Child(Hud.gameObject, "reward"));
+		view._rewards ??= new Sprite[4];
+		int[] before = { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
+		bool closed = false;
+
+		UnityEngine.Random.InitState(3);
+		Hud.ShowRewardWindow(() => closed = true);
+		string[] title = Hud._rewardWindowTitle._textMeshProUgui.text.Split(" +");
+		int type = (int)Enum.Parse<QnDailyReward.RewardType>(title[0]);
+		int[] after = { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
+		for (int i = 0; i < 4; i++)
+		{
+			Assert.Equal(before[i] + (i == type ? int.Parse(title[1]) : 0), after[i]);
+		}
+		Assert.InRange(int.Parse(title[1]), 1, 5);
+		Assert.Equal("anim_01", Anim(Hud._rewardWindow));
+		Hud.HideRewardWindow();
+		Assert.True(closed);
+
+		Hud.OnSharedChapter();
+		Assert.Equal(after[0] + 30, Hud.Energy);
+		Assert.Equal("+30 Energy", view._rewardText._textMeshProUgui.text);
+	}
+}
