@@ -8,12 +8,13 @@ using UnityEngine;
 /// </summary>
 public class QnAudio : TGlobalSingleton<QnAudio>
 {
+	public AudioSource VideoSource { get; private set; }
+
 	private AudioSource _music;
 	private AudioSource _ambient;
-	private AudioSource _video;
 	private Dictionary<string, AudioSource> _effects = new Dictionary<string, AudioSource>();
+	// Last start of each effect, until it is stopped.
 	private Dictionary<string, float> _effectStartTimes = new Dictionary<string, float>();
-	private HashSet<string> _startedEffects = new HashSet<string>();
 	private Dictionary<AudioSource, Coroutine> _fades = new Dictionary<AudioSource, Coroutine>();
 
 	private string _musicName = "";
@@ -27,42 +28,13 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 	private float _ambientVolume = 1.0f;
 	private float _sfxVolume = 1.0f;
 
-	public AudioSource VideoSource
+	private void Awake()
 	{
-		get
-		{
-			if (_video == null)
-			{
-				_video = gameObject.AddComponent<AudioSource>();
-			}
-			return _video;
-		}
-	}
-
-	private AudioSource MusicSource
-	{
-		get
-		{
-			if (_music == null)
-			{
-				_music = gameObject.AddComponent<AudioSource>();
-				_music.loop = true;
-			}
-			return _music;
-		}
-	}
-
-	private AudioSource AmbientSource
-	{
-		get
-		{
-			if (_ambient == null)
-			{
-				_ambient = gameObject.AddComponent<AudioSource>();
-				_ambient.loop = true;
-			}
-			return _ambient;
-		}
+		_music = gameObject.AddComponent<AudioSource>();
+		_music.loop = true;
+		_ambient = gameObject.AddComponent<AudioSource>();
+		_ambient.loop = true;
+		VideoSource = gameObject.AddComponent<AudioSource>();
 	}
 
 	public void OnLevelLoaded(string sceneName)
@@ -73,11 +45,11 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 #region Music
 	public void PlayMusic(string name)
 	{
-		StopFade(MusicSource);
+		StopFade(_music);
 		_musicName = name;
-		MusicSource.clip = Resources.Load<AudioClip>("Audio/" + name);
-		MusicSource.volume = _musicVolume * _musicSettingVolume;
-		MusicSource.Play();
+		_music.clip = Resources.Load<AudioClip>("Audio/" + name);
+		_music.volume = _musicVolume * _musicSettingVolume;
+		_music.Play();
 		_musicPlaying = true;
 	}
 
@@ -100,7 +72,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 
 	public bool IsCurrentMusicPlaying()
 	{
-		return _musicPlaying && (MusicSource.clip == null || MusicSource.isPlaying);
+		return _musicPlaying && (_music.clip == null || _music.isPlaying);
 	}
 
 	/// <summary>
@@ -119,18 +91,18 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 		{
 			_musicVolume = volume;
 		}
-		Fade(MusicSource, _musicVolume * _musicSettingVolume, time, false);
+		Fade(_music, _musicVolume * _musicSettingVolume, time, false);
 	}
 #endregion
 
 #region Ambient
 	public void PlayAmbient(string name)
 	{
-		StopFade(AmbientSource);
+		StopFade(_ambient);
 		_ambientName = name;
-		AmbientSource.clip = Resources.Load<AudioClip>("Audio/" + name);
-		AmbientSource.volume = _ambientVolume;
-		AmbientSource.Play();
+		_ambient.clip = Resources.Load<AudioClip>("Audio/" + name);
+		_ambient.volume = _ambientVolume;
+		_ambient.Play();
 		_ambientPlaying = true;
 	}
 
@@ -141,15 +113,12 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 	{
 		_ambientName = "";
 		_ambientPlaying = false;
-		if (_ambient != null)
-		{
-			Fade(_ambient, 0.0f, time, true);
-		}
+		Fade(_ambient, 0.0f, time, true);
 	}
 
 	public void RewindAmbient(float time)
 	{
-		AmbientSource.time = time;
+		_ambient.time = time;
 	}
 
 	public void SetAmbientVolume(float volume, float time)
@@ -157,7 +126,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 		_ambientVolume = volume;
 		if (_ambientPlaying)
 		{
-			Fade(AmbientSource, volume, time, false);
+			Fade(_ambient, volume, time, false);
 		}
 	}
 
@@ -184,7 +153,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 	public void PlayEffect(string name, bool loop = false, float minInterval = 0.1f, float pitch = 1.0f, float volume = 1.0f)
 	{
 		AudioSource source;
-		if (!_effects.TryGetValue(name, out source) || source == null)
+		if (!_effects.TryGetValue(name, out source))
 		{
 			source = gameObject.AddComponent<AudioSource>();
 			source.clip = Resources.Load<AudioClip>("Audio/" + name);
@@ -192,12 +161,11 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 		}
 
 		float lastStart;
-		if (_effectStartTimes.TryGetValue(name, out lastStart) && IsEffectPlaying(name) && Time.time - lastStart < minInterval)
+		if (_effectStartTimes.TryGetValue(name, out lastStart) && Time.time - lastStart < minInterval)
 		{
 			return;
 		}
 		_effectStartTimes[name] = Time.time;
-		_startedEffects.Add(name);
 
 		source.loop = loop;
 		source.pitch = pitch;
@@ -209,24 +177,11 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 	public void StopEffect(string name)
 	{
 		AudioSource source;
-		if (_effects.TryGetValue(name, out source) && source != null)
+		if (_effects.TryGetValue(name, out source))
 		{
 			source.Stop();
 		}
-		_startedEffects.Remove(name);
-	}
-
-	/// <summary>
-	/// Whether the named effect was started and not stopped; one with a clip also stops at its end.
-	/// </summary>
-	public bool IsEffectPlaying(string name)
-	{
-		AudioSource source;
-		if (!_startedEffects.Contains(name) || !_effects.TryGetValue(name, out source) || source == null)
-		{
-			return false;
-		}
-		return source.clip == null || source.isPlaying;
+		_effectStartTimes.Remove(name);
 	}
 #endregion
 
@@ -251,10 +206,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>
 		Coroutine fade;
 		if (_fades.TryGetValue(source, out fade))
 		{
-			if (fade != null)
-			{
-				StopCoroutine(fade);
-			}
+			StopCoroutine(fade);
 			_fades.Remove(source);
 		}
 	}

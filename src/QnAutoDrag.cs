@@ -9,8 +9,7 @@ using UnityEngine.EventSystems;
 public class QnAutoDrag : MonoBehaviour, IPointerDownHandler, IDragHandler
 {
 	// World units the pointer must travel before a press counts as a drag rather than a tap.
-	public float dragThreshold = 0.1f;
-	public int index = 0;
+	private const float DRAG_THRESHOLD = 0.1f;
 
 	public event Action<int, Vector3, float, float> OnUpdatePos;
 
@@ -76,7 +75,7 @@ public class QnAutoDrag : MonoBehaviour, IPointerDownHandler, IDragHandler
 		Vector3 pointer = ScreenToWorld(screenPosition);
 		Vector3 delta = pointer - _lastPointer;
 		_lastPointer = pointer;
-		if (Vector2.Distance(pointer, _pointerStart) > dragThreshold)
+		if (Vector2.Distance(pointer, _pointerStart) > DRAG_THRESHOLD)
 		{
 			_dragging = true;
 		}
@@ -87,13 +86,13 @@ public class QnAutoDrag : MonoBehaviour, IPointerDownHandler, IDragHandler
 
 		if (OnUpdatePos != null)
 		{
-			OnUpdatePos(index, position, Percent(position.x, _minX, _maxX), Percent(position.y, _minY, _maxY));
+			OnUpdatePos(0, position, Percent(position.x, _minX, _maxX), Percent(position.y, _minY, _maxY));
 		}
 	}
 
 	private static float Percent(float value, float min, float max)
 	{
-		if (float.IsInfinity(min) || float.IsInfinity(max) || max - min <= 0.0f)
+		if (max - min <= 0.0f)
 		{
 			return 0.0f;
 		}
@@ -111,12 +110,7 @@ public class QnAutoDrag : MonoBehaviour, IPointerDownHandler, IDragHandler
 
 	private static Vector3 ScreenToWorld(Vector3 screenPosition)
 	{
-		Camera camera = Camera.main;
-		if (camera == null)
-		{
-			return screenPosition;
-		}
-		Vector3 world = camera.ScreenToWorldPoint(screenPosition);
+		Vector3 world = Camera.main.ScreenToWorldPoint(screenPosition);
 		world.z = 0.0f;
 		return world;
 	}

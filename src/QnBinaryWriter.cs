@@ -6,13 +6,10 @@ using System.Text;
 /// </summary>
 public class QnBinaryWriter
 {
-	public string fileName;
-
 	private BinaryWriter _writer;
 
 	public QnBinaryWriter(MemoryStream stream, string fileName)
 	{
-		this.fileName = fileName;
 		_writer = new BinaryWriter(stream, Encoding.UTF8);
 	}
 
@@ -34,7 +31,6 @@ public class QnBinaryWriter
 
 	public void Close()
 	{
-		_writer.Flush();
 		_writer.Close();
 	}
 }

@@ -20,8 +20,6 @@ public class QnCase : MonoBehaviour
 	public GameObject popupAttacher;
 	public TextMeshPro starCountText;
 	public QnElement star;
-	// Lock overlay hidden once the case is unlocked (optional).
-	public QnElement lockElement;
 
 	private void Awake()
 	{
@@ -39,27 +37,8 @@ public class QnCase : MonoBehaviour
 	public void Unlock()
 	{
 		currentState = CaseState.UNLOCKED;
-		if (lockElement != null)
-		{
-			lockElement.Hide();
-		}
-		UpdateStarCount();
-	}
-
-	/// <summary>
-	/// Shows the chapter's earned and available stars, e.g. "7/15".
-	/// </summary>
-	public void UpdateStarCount()
-	{
-		if (starCountText == null)
-		{
-			return;
-		}
+		// The chapter's earned and available stars, e.g. "7/15".
 		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
-		if (globals == null)
-		{
-			return;
-		}
 		string chapter = caseIndex.ToString("D2");
 		starCountText.text = globals.GetCaseStarCount(chapter) + "/" + globals.GetCaseTotalStarCount(chapter);
 	}
@@ -69,10 +48,6 @@ public class QnCase : MonoBehaviour
 	/// </summary>
 	public void ClickedOnFinishedChapter()
 	{
-		QnElement element = GetComponent<QnElement>();
-		if (element != null)
-		{
-			element.Animate(1);
-		}
+		GetComponent<QnElement>().Animate(1);
 	}
 }

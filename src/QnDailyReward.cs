@@ -23,10 +23,6 @@ public class QnDailyReward : MonoBehaviour
 	public void Award(RewardType type, int amount)
 	{
 		QnHudController hud = TPlainSingleton<QnHudController>.Instance;
-		if (hud == null)
-		{
-			return;
-		}
 		switch (type)
 		{
 		case RewardType.ENERGY:
@@ -58,8 +54,7 @@ public class QnDailyReward : MonoBehaviour
 		int amount = DAILY_AMOUNTS[(int)type];
 		Award(type, amount);
 
-		QnHudController hud = TPlainSingleton<QnHudController>.Instance;
-		QnReward view = (hud != null && hud._dailyReward != null) ? hud._dailyReward.GetComponentInChildren<QnReward>(true) : null;
+		QnReward view = TPlainSingleton<QnHudController>.Instance._dailyReward.GetComponentInChildren<QnReward>(true);
 		if (view != null)
 		{
 			if (view._rewards != null && (int)type < view._rewards.Length)

@@ -194,13 +194,11 @@ public class QnElement : QnBehaviour
 
 	public void Activate()
 	{
-		Init();
 		gameObject.SetActive(true);
 	}
 
 	public void Deactivate()
 	{
-		Init();
 		gameObject.SetActive(false);
 	}
 
@@ -354,16 +352,6 @@ public class QnElement : QnBehaviour
 		}
 	}
 
-	private static void ApplyAlpha(TMP_Text text, float alpha)
-	{
-		if (text != null)
-		{
-			Color c = text.color;
-			c.a = alpha;
-			text.color = c;
-		}
-	}
-
 	private static void ApplyAlpha(SpriteRenderer spriteRenderer, float alpha)
 	{
 		if (spriteRenderer != null)
@@ -424,9 +412,8 @@ public class QnElement : QnBehaviour
 	}
 
 	/// <summary>
-	/// Tweens the local scale to (scale, scale) keeping z, then calls onComplete. The object is
-	/// not destroyed: found HO items are scaled with the flag set and keep flying to their HUD
-	/// slot afterwards (TSceneCode.Animate, Scale, Flyaway), so the flag only ends the tween.
+	/// Tweens the local scale to (scale, scale) keeping z, then calls onComplete. Nothing is
+	/// destroyed: found HO items are scaled with the flag set and still fly to their HUD slot.
 	/// </summary>
 	public void AnimateScale(float time, float scale, bool destroyOnComplete = false, Action onComplete = null)
 	{

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -16,11 +17,6 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 
 	public Action PointerUpAction;
 
-	/// <summary>
-	/// Lets the event through while a tutorial step names another element (the skip button).
-	/// </summary>
-	public bool ignoreTutorial;
-
 	private bool _disabled;
 
 	private bool _completed;
@@ -30,14 +26,6 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 	protected void Awake()
 	{
 		_element = GetComponent<QnElement>();
-	}
-
-	protected void Start()
-	{
-		if (_element == null)
-		{
-			_element = GetComponent<QnElement>();
-		}
 	}
 
 	public void Enable()
@@ -55,11 +43,6 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 		_completed = true;
 	}
 
-	public bool IsEnabled()
-	{
-		return !_disabled;
-	}
-
 	public bool IsCompleted()
 	{
 		return _completed;
@@ -67,15 +50,7 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 
 	#region Hooks for derived events
 
-	public virtual void PointerDown(PointerEventData e)
-	{
-	}
-
 	public virtual void PointerUp(PointerEventData e)
-	{
-	}
-
-	public virtual void PointerDrag(PointerEventData e)
 	{
 	}
 
@@ -94,7 +69,6 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 			return;
 		}
 		_dragged = false;
-		PointerDown(eventData);
 		Dispatch("Down");
 	}
 
@@ -124,7 +98,6 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 			return;
 		}
 		_dragged = true;
-		PointerDrag(eventData);
 		Dispatch("Drag");
 	}
 
@@ -145,31 +118,18 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 		{
 			return false;
 		}
-		QnGame qnGame = TGlobalSingleton<QnGame>.Instance;
-		if (qnGame != null && qnGame.disabledInput)
+		if (TGlobalSingleton<QnGame>.Instance.disabledInput)
 		{
 			return false;
 		}
-		if (!ignoreTutorial)
-		{
-			QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
-			// A tutorial step left set after the tutorial was skipped no longer blocks.
-			if (globals != null && !globals.hoTutorialCompleted && !string.IsNullOrEmpty(globals.tutorialEvent) && !SameName(globals.tutorialEvent, gameObject.name))
-			{
-				return false;
-			}
-		}
-		return true;
+		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
+		// A tutorial step left set after the tutorial was skipped no longer blocks.
+		return globals.hoTutorialCompleted || string.IsNullOrEmpty(globals.tutorialEvent) || SameName(globals.tutorialEvent, gameObject.name);
 	}
 
 	private void Dispatch(string pointerEvent)
 	{
-		QnGame qnGame = TGlobalSingleton<QnGame>.Instance;
-		if (qnGame == null)
-		{
-			return;
-		}
-		MonoBehaviour sceneScript = qnGame.CurrentSceneScript;
+		MonoBehaviour sceneScript = TGlobalSingleton<QnGame>.Instance.CurrentSceneScript;
 		if (sceneScript == null)
 		{
 			return;
@@ -190,13 +150,13 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 	/// "case_07" with "Up" gives "OnCasePointerUp" and number 7; number is -1 when the name has no
 	/// trailing "_&lt;number&gt;".
 	/// </summary>
-	public static string MessageName(string objectName, string pointerEvent, out int number)
+	private static string MessageName(string objectName, string pointerEvent, out int number)
 	{
 		number = -1;
-		string[] parts = (objectName ?? string.Empty).Split('_');
+		string[] parts = objectName.Split('_');
 		int count = parts.Length;
 		int parsed;
-		if (count > 1 && IsNumber(parts[count - 1]) && int.TryParse(parts[count - 1], out parsed))
+		if (count > 1 && int.TryParse(parts[count - 1], NumberStyles.None, CultureInfo.InvariantCulture, out parsed))
 		{
 			number = parsed;
 			count--;
@@ -206,12 +166,8 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 
 	private static bool SameName(string a, string b)
 	{
-		if (a == b)
-		{
-			return true;
-		}
 		string[] partsA = a.Split('_');
-		string[] partsB = (b ?? string.Empty).Split('_');
+		string[] partsB = b.Split('_');
 		return PascalCase(partsA, partsA.Length) == PascalCase(partsB, partsB.Length);
 	}
 
@@ -234,21 +190,5 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 			}
 		}
 		return builder.ToString();
-	}
-
-	private static bool IsNumber(string text)
-	{
-		if (text.Length == 0)
-		{
-			return false;
-		}
-		for (int i = 0; i < text.Length; i++)
-		{
-			if (!char.IsDigit(text[i]))
-			{
-				return false;
-			}
-		}
-		return true;
 	}
 }

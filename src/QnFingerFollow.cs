@@ -28,11 +28,6 @@ public class QnFingerFollow : MonoBehaviour
 		}
 	}
 
-	public bool IsFollowing()
-	{
-		return _following;
-	}
-
 	private void Update()
 	{
 		if (_following)
@@ -43,12 +38,7 @@ public class QnFingerFollow : MonoBehaviour
 
 	private void Follow()
 	{
-		Camera camera = Camera.main;
-		if (camera == null)
-		{
-			return;
-		}
-		Vector3 pointer = camera.ScreenToWorldPoint(Input.mousePosition);
+		Vector3 pointer = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 		transform.position = new Vector3(pointer.x, pointer.y, transform.position.z);
 	}
 }

@@ -15,7 +15,6 @@ public class QnGame : TGlobalSingleton<QnGame>
 	public event LocalizationLoadedEventHandler LocalizationLoaded;
 
 	private const string DEFAULT_LANGUAGE = "English";
-	private const int LAST_CHAPTER = 20;
 	private const int NEW_GAME_ENERGY = 30;
 
 	public QnSaveManager _saveManager;
@@ -78,10 +77,7 @@ public class QnGame : TGlobalSingleton<QnGame>
 
 	private void Awake()
 	{
-		if (transform.parent == null)
-		{
-			DontDestroyOnLoad(gameObject);
-		}
+		DontDestroyOnLoad(gameObject);
 	}
 
 #region Start-up
@@ -127,15 +123,9 @@ public class QnGame : TGlobalSingleton<QnGame>
 
 		// A cutscene blocks input (QnHudController.PlayVideo); its end gives it back.
 		QnHudController hud = Hud();
-		if (hud != null && hud._videoPlayer != null)
-		{
-			hud._videoPlayer.loopPointReached += OnCutsceneEnded;
-		}
+		hud._videoPlayer.loopPointReached += OnCutsceneEnded;
 		// Nothing else sets the cap: a new game starts with a full bar, a loaded save overwrites both.
-		if (hud != null)
-		{
-			hud.MaxEnergy = hud.Energy = NEW_GAME_ENERGY;
-		}
+		hud.MaxEnergy = hud.Energy = NEW_GAME_ENERGY;
 	}
 
 	private void OnCutsceneEnded(UnityEngine.Video.VideoPlayer source)
@@ -152,7 +142,7 @@ public class QnGame : TGlobalSingleton<QnGame>
 	public QnScene RegisterScene(string sceneName)
 	{
 		QnScene scene;
-		if (!_registeredScenes.TryGetValue(sceneName, out scene) || scene == null)
+		if (!_registeredScenes.TryGetValue(sceneName, out scene))
 		{
 			scene = new QnScene(sceneName);
 			_registeredScenes[sceneName] = scene;
@@ -175,20 +165,17 @@ public class QnGame : TGlobalSingleton<QnGame>
 		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
 		string openScene = QnUtil.GetActiveSceneName();
 
-		if (_saveManager != null)
+		_saveManager.SaveGameGlobals();
+		// Only a scene with a script has state; the target's save must not be overwritten
+		// when a caller already set currentSceneName to it.
+		if (QnScene.FindScript(openScene) != null)
 		{
-			_saveManager.SaveGameGlobals();
-			// Only a scene with a script has state; the target's save must not be overwritten
-			// when a caller already set currentSceneName to it.
-			if (QnScene.FindScript(openScene) != null)
-			{
-				globals.currentSceneName = openScene;
-				_saveManager.SaveCurrentScene();
-			}
+			globals.currentSceneName = openScene;
+			_saveManager.SaveCurrentScene();
 		}
 
 		QnScene closing;
-		if (openScene != null && _registeredScenes.TryGetValue(openScene, out closing) && closing != null)
+		if (_registeredScenes.TryGetValue(openScene, out closing))
 		{
 			closing.Close();
 		}
@@ -196,11 +183,7 @@ public class QnGame : TGlobalSingleton<QnGame>
 		QnGlobals.NextScene = sceneName;
 		globals.currentSceneName = sceneName;
 
-		QnHudController hud = Hud();
-		if (hud != null)
-		{
-			hud.ShowLoading();
-		}
+		Hud().ShowLoading();
 		_isLoading = true;
 		_loadingSceneName = sceneName;
 
@@ -217,45 +200,25 @@ public class QnGame : TGlobalSingleton<QnGame>
 		yield return null;
 
 		int chapter = ChapterOf(sceneName);
-		if (chapter > 0 && chapter <= LAST_CHAPTER && chapter != _preloadedChapter)
+		if (chapter > 0 && chapter != _preloadedChapter)
 		{
 			yield return StartCoroutine(assetBundleManager.PreloadChapter(chapter));
 			if (!ChapterPreloadOk)
 			{
 				ShowLoadRetryDialog = false;
 				QnHudController hud = Hud();
-				if (hud != null)
+				hud.ShowNotifyDialog(GetLocalText("check_internet"), true, "Retry", delegate
 				{
-					hud.ShowNotifyDialog(GetLocalText("check_internet"), true, "Retry", delegate
-					{
-						hud.HideNotifyDialog();
-						TGlobalSingleton<QnGlobals>.Instance.assetLoadingInterrupted = false;
-						_switchRoutine = StartCoroutine(_SwitchScene(sceneName));
-					});
-					yield break;
-				}
-				Debug.LogError("Chapter " + chapter + " could not be preloaded");
+					hud.HideNotifyDialog();
+					TGlobalSingleton<QnGlobals>.Instance.assetLoadingInterrupted = false;
+					_switchRoutine = StartCoroutine(_SwitchScene(sceneName));
+				});
+				yield break;
 			}
-			else
-			{
-				_preloadedChapter = chapter;
-			}
+			_preloadedChapter = chapter;
 		}
 
 		SceneManager.LoadScene(sceneName);
-		yield return null;
-
-		// A scene that could not be loaded leaves the open one as it was.
-		if (_isLoading && _loadingSceneName == sceneName && QnUtil.GetActiveSceneName() != sceneName)
-		{
-			Debug.LogError("Scene " + sceneName + " was not loaded");
-			_isLoading = false;
-			QnHudController hud = Hud();
-			if (hud != null)
-			{
-				hud.HideLoading();
-			}
-		}
 		_switchRoutine = null;
 	}
 
@@ -265,29 +228,17 @@ public class QnGame : TGlobalSingleton<QnGame>
 	/// </summary>
 	private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 	{
-		if (this == null)
-		{
-			SceneManager.sceneLoaded -= OnSceneLoaded;
-			return;
-		}
 		if (!_isLoading || scene.name != _loadingSceneName)
 		{
 			return;
 		}
-		if (_saveManager != null)
-		{
-			_saveManager.LoadCurrentScene();
-		}
+		_saveManager.LoadCurrentScene();
 		_isLoading = false;
 
 		// A scene script hides the loading screen itself (TSceneCode.LateUpdate); nothing else does.
 		if (QnScene.FindScript(scene.name) == null)
 		{
-			QnHudController hud = Hud();
-			if (hud != null)
-			{
-				hud.HideLoading();
-			}
+			Hud().HideLoading();
 		}
 	}
 
@@ -305,19 +256,16 @@ public class QnGame : TGlobalSingleton<QnGame>
 	/// </summary>
 	private static int ChapterOf(string sceneName)
 	{
-		if (sceneName == null || sceneName.Length < 3 || !char.IsDigit(sceneName[0]) || !char.IsDigit(sceneName[1]) || sceneName[2] != '_')
+		int chapter;
+		if (sceneName[2] == '_' && int.TryParse(sceneName.Substring(0, 2), out chapter))
 		{
-			return 0;
+			return chapter;
 		}
-		return int.Parse(sceneName.Substring(0, 2));
+		return 0;
 	}
 
-	private QnHudController Hud()
+	private static QnHudController Hud()
 	{
-		if (FindObjectOfType<QnHudController>() == null)
-		{
-			return null;
-		}
 		return TPlainSingleton<QnHudController>.Instance;
 	}
 #endregion
@@ -355,24 +303,10 @@ public class QnGame : TGlobalSingleton<QnGame>
 			LoadTable(DEFAULT_LANGUAGE);
 		}
 
-		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
-		if (globals.appSettings != null)
-		{
-			globals.appSettings.language = _language;
-		}
-
+		TGlobalSingleton<QnGlobals>.Instance.appSettings.language = _language;
 		if (LocalizationLoaded != null)
 		{
-			foreach (Delegate handler in LocalizationLoaded.GetInvocationList())
-			{
-				// Handlers of destroyed components are dropped.
-				if (handler.Target is UnityEngine.Object && (handler.Target as UnityEngine.Object) == null)
-				{
-					LocalizationLoaded -= (LocalizationLoadedEventHandler)handler;
-					continue;
-				}
-				((LocalizationLoadedEventHandler)handler)();
-			}
+			LocalizationLoaded();
 		}
 	}
 
@@ -419,55 +353,24 @@ public class QnGame : TGlobalSingleton<QnGame>
 	/// </summary>
 	public void ShowCharacterDialog(string dialogName)
 	{
-		QnDialog dialog = null;
 		TSceneCode script = QnScene.FindScript(QnUtil.GetActiveSceneName());
-		if (script != null && script.chapterDialogs != null)
-		{
-			for (int i = 0; i < script.chapterDialogs.Length; i++)
-			{
-				if (script.chapterDialogs[i] != null && script.chapterDialogs[i].name == dialogName)
-				{
-					dialog = script.chapterDialogs[i];
-					break;
-				}
-			}
-		}
-		if (dialog == null)
-		{
-			Debug.LogError("Character dialog not found: " + dialogName);
-			CompleteDialogAction();
-			return;
-		}
-		ShowDialogLine(dialog, 0);
+		ShowDialogLine(Array.Find(script.chapterDialogs, d => d.name == dialogName), 0);
 	}
 
 	private void ShowDialogLine(QnDialog dialog, int index)
 	{
 		QnHudController hud = Hud();
-		if (hud == null || dialog.lines == null || index >= dialog.lines.Length)
+		if (index >= dialog.lines.Length)
 		{
-			if (hud != null && index > 0)
-			{
-				hud.HideNotifyDialog();
-			}
-			CompleteDialogAction();
+			hud.HideNotifyDialog();
+			QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
+			globals.Signal(QnUtil.GetActiveSceneName(), "OnActionComplete", 0.0f, globals.pendingAction.id);
 			return;
 		}
 		hud.ShowNotifyDialog(GetLocalText(dialog.lines[index]), true, null, delegate
 		{
 			ShowDialogLine(dialog, index + 1);
 		});
-	}
-
-	private void CompleteDialogAction()
-	{
-		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
-		if (globals.pendingAction == null)
-		{
-			Debug.LogWarning("Dialog ended without a pending action");
-			return;
-		}
-		globals.Signal(QnUtil.GetActiveSceneName(), "OnActionComplete", 0.0f, globals.pendingAction.id);
 	}
 
 	/// <summary>
@@ -529,10 +432,7 @@ public class QnGame : TGlobalSingleton<QnGame>
 		www.Dispose();
 		_checkingConnection = false;
 		_connectionRoutine = null;
-		if (callback != null)
-		{
-			callback(connected);
-		}
+		callback(connected);
 	}
 #endregion
 }

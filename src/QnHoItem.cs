@@ -37,48 +37,26 @@ public class QnHoItem : MonoBehaviour, IPointerDownHandler
 		_findable = false;
 	}
 
-	public void OnPointerDown(PointerEventData eventData)
-	{
-		Collect();
-	}
-
 	/// <summary>
-	/// Finds the item when it is ACTIVE, findable and input is not blocked; true when it was found.
+	/// Finds the item when it is ACTIVE, findable and input is not blocked.
 	/// </summary>
-	public bool Collect()
+	public void OnPointerDown(PointerEventData eventData)
 	{
 		if (state != HoItemState.ACTIVE || !_findable || IsInputBlocked())
 		{
-			return false;
-		}
-		QnGame game = TGlobalSingleton<QnGame>.Instance;
-		if (game == null || game.CurrentSceneScript == null)
-		{
-			return false;
+			return;
 		}
 		// Found once: the item flies away before TSceneCode marks it FOUND.
 		_findable = false;
-		game.CurrentSceneScript.SendMessage("HoItemFound", this);
-		return true;
+		TGlobalSingleton<QnGame>.Instance.CurrentSceneScript.SendMessage("HoItemFound", this);
 	}
 
 	private bool IsInputBlocked()
 	{
-		QnGame game = TGlobalSingleton<QnGame>.Instance;
-		if (game != null && game.disabledInput)
-		{
-			return true;
-		}
 		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
 		// A tutorial step lets only its own item be found (a skipped tutorial no longer blocks).
-		if (globals != null && !globals.hoTutorialCompleted && !string.IsNullOrEmpty(globals.tutorialEvent) && globals.tutorialEvent != name)
-		{
-			return true;
-		}
-		if (Object.FindObjectOfType<QnHudController>() != null && TPlainSingleton<QnHudController>.Instance.IsHoPaused())
-		{
-			return true;
-		}
-		return false;
+		return TGlobalSingleton<QnGame>.Instance.disabledInput
+			|| (!globals.hoTutorialCompleted && !string.IsNullOrEmpty(globals.tutorialEvent) && globals.tutorialEvent != name)
+			|| TPlainSingleton<QnHudController>.Instance.IsHoPaused();
 	}
 }

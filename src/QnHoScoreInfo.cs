@@ -2,8 +2,8 @@ using UnityEngine;
 using TMPro;
 
 /// <summary>
-/// The dialog at the end of a hidden-object round: location, scores, stars, energy cost, and two
-/// reward choices of which the player takes one (ChooseReward, from the dialog's buttons).
+/// The dialog at the end of a hidden-object round: location, scores, stars, energy cost and two
+/// reward choices.
 /// </summary>
 public class QnHoScoreInfo : MonoBehaviour
 {
@@ -41,45 +41,18 @@ public class QnHoScoreInfo : MonoBehaviour
 
 	private int[] _rewardAmounts = new int[] { -1, -1 };
 
-	private void Start()
-	{
-		// The choice buttons take their reward unless something else was assigned to them.
-		WireChoice(rewardChoiceOne, 0);
-		WireChoice(rewardChoiceTwo, 1);
-	}
-
-	private void WireChoice(QnElement choice, int index)
-	{
-		if (choice == null)
-		{
-			return;
-		}
-		QnEvent qnEvent = choice.GetComponent<QnEvent>();
-		if (qnEvent != null && qnEvent.PointerUpAction == null)
-		{
-			qnEvent.PointerUpAction = delegate
-			{
-				ChooseReward(index);
-			};
-		}
-	}
-
 	public void SetValues(string locationName, int starCount, int hoScore, int energyCost, int highscore, int score, int baseScore, int accuracyScore, int timeScore, int previousStars, Objective objective)
 	{
-		SetText(locationNameText, locationName);
-		SetText(hoScoreText, hoScore.ToString());
-		SetText(scoreText, score.ToString());
-		SetText(highscoreText, highscore.ToString());
-		SetText(baseScoreText, baseScore.ToString());
-		SetText(accuracyScoreText, accuracyScore.ToString());
-		SetText(timeScoreText, timeScore.ToString());
-		SetText(energyCostText, energyCost.ToString());
+		locationNameText.text = locationName;
+		hoScoreText.text = hoScore.ToString();
+		scoreText.text = score.ToString();
+		highscoreText.text = highscore.ToString();
+		baseScoreText.text = baseScore.ToString();
+		accuracyScoreText.text = accuracyScore.ToString();
+		timeScoreText.text = timeScore.ToString();
+		energyCostText.text = energyCost.ToString();
 		for (int i = 0; i < stars.Length; i++)
 		{
-			if (stars[i] == null)
-			{
-				continue;
-			}
 			if (i < starCount)
 			{
 				stars[i].Show();
@@ -94,16 +67,13 @@ public class QnHoScoreInfo : MonoBehaviour
 				stars[i].Hide(0f, true);
 			}
 		}
-		if (objectiveInfo != null)
+		if (objective != null)
 		{
-			if (objective != null)
-			{
-				objectiveInfo.Show();
-			}
-			else
-			{
-				objectiveInfo.Hide(0f, true);
-			}
+			objectiveInfo.Show();
+		}
+		else
+		{
+			objectiveInfo.Hide(0f, true);
 		}
 	}
 
@@ -122,52 +92,16 @@ public class QnHoScoreInfo : MonoBehaviour
 
 	public bool HasReward(int index)
 	{
-		return index >= 0 && index < 2 && _rewardTypes[index] != QnDailyReward.RewardType.CLAIMED && _rewardAmounts[index] > 0;
-	}
-
-	public QnDailyReward.RewardType GetRewardType(int index)
-	{
-		return _rewardTypes[index];
-	}
-
-	public int GetRewardAmount(int index)
-	{
-		return _rewardAmounts[index];
-	}
-
-	/// <summary>
-	/// Takes choice 0 (first) or 1 (second); the other choice is given up.
-	/// </summary>
-	public void ChooseReward(int index)
-	{
-		if (!HasReward(index))
-		{
-			return;
-		}
-		// The round already added its photo piece when it offered it (TSceneCode.FinishHo).
-		if (_rewardTypes[index] != QnDailyReward.RewardType.PHOTO_PIECE)
-		{
-			TGlobalSingleton<QnDailyReward>.Instance.Award(_rewardTypes[index], _rewardAmounts[index]);
-		}
-		ClearRewards();
+		return _rewardTypes[index] != QnDailyReward.RewardType.CLAIMED;
 	}
 
 	public void OnHoExit()
-	{
-		ClearRewards();
-	}
-
-	private void ClearRewards()
 	{
 		SetReward(QnDailyReward.RewardType.CLAIMED, -1, QnDailyReward.RewardType.CLAIMED, -1);
 	}
 
 	private void ShowChoice(QnElement choice, int index)
 	{
-		if (choice == null)
-		{
-			return;
-		}
 		if (HasReward(index))
 		{
 			choice.Show();
@@ -179,14 +113,6 @@ public class QnHoScoreInfo : MonoBehaviour
 		else
 		{
 			choice.Hide(0f, true);
-		}
-	}
-
-	private static void SetText(TextMeshProUGUI text, string value)
-	{
-		if (text != null)
-		{
-			text.text = value;
 		}
 	}
 }

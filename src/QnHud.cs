@@ -15,29 +15,14 @@ public class QnHud : MonoBehaviour
 	{
 		if (hudObject != null && hudObject != newHudObject)
 		{
-			SceneSplashScreen splash = FindObjectOfType<SceneSplashScreen>();
-			if (splash != null && splash.hudObject == newHudObject)
-			{
-				splash.hudObject = hudObject;
-			}
-			if (newHudObject != null)
-			{
-				Destroy(newHudObject);
-			}
+			FindObjectOfType<SceneSplashScreen>().hudObject = hudObject;
+			Destroy(newHudObject);
 			return;
 		}
 
 		hudObject = newHudObject;
-		if (hudObject == null)
-		{
-			Debug.LogError("QnHud.Init without a HUD object");
-			return;
-		}
 		// Only root objects can be kept across loads.
-		if (hudObject.transform.parent != null)
-		{
-			hudObject.transform.SetParent(null);
-		}
+		hudObject.transform.SetParent(null);
 		DontDestroyOnLoad(hudObject);
 	}
 }

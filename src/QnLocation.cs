@@ -24,12 +24,6 @@ public class QnLocation : MonoBehaviour, IPointerUpHandler
 	private void Start()
 	{
 		LoadSavedValues();
-		// With an element event the tap comes through it, which also honours blocked input.
-		QnEvent qnEvent = GetComponent<QnEvent>();
-		if (qnEvent != null && qnEvent.PointerUpAction == null)
-		{
-			qnEvent.PointerUpAction = Clicked;
-		}
 	}
 
 	/// <summary>
@@ -38,10 +32,6 @@ public class QnLocation : MonoBehaviour, IPointerUpHandler
 	public void LoadSavedValues()
 	{
 		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
-		if (globals == null)
-		{
-			return;
-		}
 		if (globals.IsLocationUnlocked(locationName))
 		{
 			locked = false;
@@ -58,43 +48,17 @@ public class QnLocation : MonoBehaviour, IPointerUpHandler
 
 	public void OnPointerUp(PointerEventData eventData)
 	{
-		if (GetComponent<QnEvent>() == null)
-		{
-			Clicked();
-		}
-	}
-
-	private void Clicked()
-	{
-		if (locked)
+		if (locked || TGlobalSingleton<QnGame>.Instance.disabledInput)
 		{
 			return;
 		}
-		QnGame game = TGlobalSingleton<QnGame>.Instance;
-		if (game != null && game.disabledInput)
-		{
-			return;
-		}
-		QnHudController hud = TPlainSingleton<QnHudController>.Instance;
-		if (hud != null)
-		{
-			LoadSavedValues();
-			hud.ShowLocationInfo(this);
-		}
+		LoadSavedValues();
+		TPlainSingleton<QnHudController>.Instance.ShowLocationInfo(this);
 	}
 
 	public string GetActualLocationName()
 	{
-		if (string.IsNullOrEmpty(actualLocationName))
-		{
-			return locationName;
-		}
-		QnGame game = TGlobalSingleton<QnGame>.Instance;
-		if (game == null)
-		{
-			return actualLocationName;
-		}
-		return game.GetLocalText(actualLocationName);
+		return TGlobalSingleton<QnGame>.Instance.GetLocalText(actualLocationName);
 	}
 
 	/// <summary>
@@ -103,19 +67,11 @@ public class QnLocation : MonoBehaviour, IPointerUpHandler
 	public void Enable()
 	{
 		locked = false;
-		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
-		if (globals != null)
-		{
-			globals.UnlockLocation(locationName);
-		}
+		TGlobalSingleton<QnGlobals>.Instance.UnlockLocation(locationName);
 	}
 
 	public void PlayUnlockAnim()
 	{
-		QnElement element = GetComponent<QnElement>();
-		if (element != null)
-		{
-			element.Animate(1);
-		}
+		GetComponent<QnElement>().Animate(1);
 	}
 }

@@ -27,45 +27,22 @@ public class QnLocationInfo : MonoBehaviour
 
 	private void Start()
 	{
-		// The play button plays unless something else was assigned to it.
-		if (playButton != null)
+		// The play button plays.
+		if (playButton != null && playButton.GetComponent<QnEvent>() != null)
 		{
-			QnEvent qnEvent = playButton.GetComponent<QnEvent>();
-			if (qnEvent != null && qnEvent.PointerUpAction == null)
-			{
-				qnEvent.PointerUpAction = Play;
-			}
+			playButton.GetComponent<QnEvent>().PointerUpAction = Play;
 		}
 	}
 
 	public void SetInfo(string locationName, string energyCost, int starCount, int highscore, int nextStarScore)
 	{
-		if (!int.TryParse(energyCost, out _energyCost))
-		{
-			_energyCost = 0;
-		}
-		if (locationNameText != null)
-		{
-			locationNameText.text = locationName;
-		}
-		if (energyCostText != null)
-		{
-			energyCostText.text = energyCost;
-		}
-		if (highscoreText != null)
-		{
-			highscoreText.text = highscore.ToString();
-		}
-		if (nextStarScoreText != null)
-		{
-			nextStarScoreText.text = nextStarScore.ToString();
-		}
+		_energyCost = int.Parse(energyCost);
+		locationNameText.text = locationName;
+		energyCostText.text = energyCost;
+		highscoreText.text = highscore.ToString();
+		nextStarScoreText.text = nextStarScore.ToString();
 		for (int i = 0; i < stars.Length; i++)
 		{
-			if (stars[i] == null)
-			{
-				continue;
-			}
 			if (i < starCount)
 			{
 				stars[i].Show();
@@ -75,11 +52,6 @@ public class QnLocationInfo : MonoBehaviour
 				stars[i].Hide(0f, true);
 			}
 		}
-	}
-
-	public int GetEnergyCost()
-	{
-		return _energyCost;
 	}
 
 	/// <summary>

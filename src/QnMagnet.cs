@@ -28,7 +28,6 @@ public class QnMagnet : MonoBehaviour
 		if (cooldownRoutine != null)
 		{
 			StopCoroutine(cooldownRoutine);
-			cooldownRoutine = null;
 		}
 		_cooldown = true;
 		_paused = false;
@@ -53,11 +52,7 @@ public class QnMagnet : MonoBehaviour
 			cooldownRoutine = null;
 		}
 		_paused = _cooldown = false;
-		QnHudController hud = TPlainSingleton<QnHudController>.Instance;
-		if (hud != null)
-		{
-			hud.HideMagnetTime();
-		}
+		TPlainSingleton<QnHudController>.Instance.HideMagnetTime();
 	}
 
 	public bool IsOnCooldown()

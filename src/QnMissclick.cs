@@ -26,24 +26,17 @@ public class QnMissclick : MonoBehaviour, IPointerDownHandler
 		{
 			return;
 		}
-		QnGame game = TGlobalSingleton<QnGame>.Instance;
-		if (game != null && game.CurrentSceneScript != null)
-		{
-			game.CurrentSceneScript.SendMessage("OnMissclickPointerDown", SendMessageOptions.DontRequireReceiver);
-		}
-		if (Object.FindObjectOfType<QnHudController>() != null)
-		{
-			TPlainSingleton<QnHudController>.Instance.ShowHoMiss();
-		}
+		TGlobalSingleton<QnGame>.Instance.CurrentSceneScript.SendMessage("OnMissclickPointerDown", SendMessageOptions.DontRequireReceiver);
+		TPlainSingleton<QnHudController>.Instance.ShowHoMiss();
 	}
 
 	private bool InsideBounds(Vector2 screenPosition)
 	{
-		Camera camera = Camera.main;
-		if (!usePositionBounds || camera == null)
+		if (!usePositionBounds)
 		{
 			return true;
 		}
+		Camera camera = Camera.main;
 		float width = camera.pixelWidth;
 		float height = camera.pixelHeight;
 		return screenPosition.x >= width * horizontalStartOffset && screenPosition.x <= width * (1.0f - horizontalStartOffset)
@@ -52,21 +45,10 @@ public class QnMissclick : MonoBehaviour, IPointerDownHandler
 
 	private bool IsInputBlocked()
 	{
-		QnGame game = TGlobalSingleton<QnGame>.Instance;
-		if (game != null && game.disabledInput)
-		{
-			return true;
-		}
 		// No misses count during a tutorial step.
 		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
-		if (globals != null && !globals.hoTutorialCompleted && !string.IsNullOrEmpty(globals.tutorialEvent))
-		{
-			return true;
-		}
-		if (Object.FindObjectOfType<QnHudController>() != null && TPlainSingleton<QnHudController>.Instance.IsHoPaused())
-		{
-			return true;
-		}
-		return false;
+		return TGlobalSingleton<QnGame>.Instance.disabledInput
+			|| (!globals.hoTutorialCompleted && !string.IsNullOrEmpty(globals.tutorialEvent))
+			|| TPlainSingleton<QnHudController>.Instance.IsHoPaused();
 	}
 }

@@ -33,9 +33,9 @@ public class QnObjective : MonoBehaviour
 
 	private void Start()
 	{
-		// The slot's own button clicks the objective unless something else was assigned to it.
+		// The slot's own button clicks the objective.
 		QnEvent qnEvent = GetComponent<QnEvent>();
-		if (qnEvent != null && qnEvent.PointerUpAction == null)
+		if (qnEvent != null)
 		{
 			qnEvent.PointerUpAction = Click;
 		}
@@ -50,53 +50,22 @@ public class QnObjective : MonoBehaviour
 	{
 		_objective = objective;
 		_thumbnail = thumbnail;
-		QnElement element = GetComponent<QnElement>();
-		if (objective == null)
-		{
-			if (element != null)
-			{
-				element.Hide(0f, true);
-			}
-			return;
-		}
-		if (element != null && element._image != null)
-		{
-			element._image.sprite = thumbnail;
-		}
-		if (starCountText != null)
-		{
-			starCountText.text = objective.starCount.ToString();
-		}
-		QnHudController hud = TPlainSingleton<QnHudController>.Instance;
-		int iconIndex = (int)objective.type;
-		if (icon != null && hud != null && hud._objectiveIcons != null && iconIndex < hud._objectiveIcons.Length)
-		{
-			icon.sprite = hud.GetObjectiveIcon((ObjectiveIcon)iconIndex);
-		}
+		GetComponent<QnElement>()._image.sprite = thumbnail;
+		starCountText.text = objective.starCount.ToString();
+		icon.sprite = TPlainSingleton<QnHudController>.Instance.GetObjectiveIcon((ObjectiveIcon)objective.type);
 		// The star cost is shown until the objective is started.
-		if (star != null)
+		if (objective.currentState != Objective.ObjectiveState.ACTIVE || objective.starCount <= 0)
 		{
-			if (objective.currentState != Objective.ObjectiveState.ACTIVE || objective.starCount <= 0)
-			{
-				star.Hide(0f, true);
-			}
-			else
-			{
-				star.Show();
-			}
+			star.Hide(0f, true);
+		}
+		else
+		{
+			star.Show();
 		}
 	}
 
 	public void Click()
 	{
-		if (_objective == null)
-		{
-			return;
-		}
-		if (_objective.currentState == Objective.ObjectiveState.COMPLETED)
-		{
-			return;
-		}
 		if (_objective.currentState == Objective.ObjectiveState.IN_PROGRESS)
 		{
 			// Paying the cash cost solves a timed objective without waiting; short coins show

@@ -32,17 +32,8 @@ public class QnPurchasing : TGlobalSingleton<QnPurchasing>
 	{
 		TGlobalSingleton<QnGlobals>.Instance.fullGamePurchased = true;
 
-		if (FindObjectOfType<QnHudController>() != null)
-		{
-			TPlainSingleton<QnHudController>.Instance.HidePurchaseFullGameButton();
-		}
-
-		QnGame game = TGlobalSingleton<QnGame>.Instance;
-		if (game != null && game._saveManager != null)
-		{
-			game._saveManager.SaveGameGlobals();
-		}
-
+		TPlainSingleton<QnHudController>.Instance.HidePurchaseFullGameButton();
+		TGlobalSingleton<QnGame>.Instance._saveManager.SaveGameGlobals();
 		Debug.Log("Full game purchased");
 		if (PurchasedFullGame != null)
 		{

@@ -25,7 +25,7 @@ public class QnScene : QnSerializable
 	/// </summary>
 	public void SetSceneElements(List<QnElement> elements)
 	{
-		_elements = elements ?? new List<QnElement>();
+		_elements = elements;
 	}
 
 	/// <summary>
@@ -126,10 +126,6 @@ public class QnScene : QnSerializable
 		TSceneCode first = null;
 		for (int i = 0; i < scripts.Length; i++)
 		{
-			if (scripts[i] == null)
-			{
-				continue;
-			}
 			if (scripts[i].gameObject.scene.name == sceneName)
 			{
 				return scripts[i];

@@ -22,21 +22,11 @@ public class QnShop : MonoBehaviour
 		new QnShopItemInfo { tab = 2, title = "energy", price = 30, amount = 50, rewardType = QnDailyReward.RewardType.ENERGY }
 	};
 
-	private int _currentTab = -1;
-
 	public void ShowShop(int tab)
 	{
-		_currentTab = tab;
-		if (shopWindow != null)
-		{
-			shopWindow.Show();
-		}
+		shopWindow.Show();
 		for (int i = 0; i < tabs.Length; i++)
 		{
-			if (tabs[i] == null)
-			{
-				continue;
-			}
 			if (i == tab)
 			{
 				tabs[i].Show();
@@ -46,20 +36,6 @@ public class QnShop : MonoBehaviour
 				tabs[i].Hide(0f, true);
 			}
 		}
-	}
-
-	public void HideShop()
-	{
-		_currentTab = -1;
-		if (shopWindow != null)
-		{
-			shopWindow.Hide(0f, true);
-		}
-	}
-
-	public int GetCurrentTab()
-	{
-		return _currentTab;
 	}
 
 	public void WatchVideo()
@@ -74,10 +50,7 @@ public class QnShop : MonoBehaviour
 
 	public void UpdateEnergyCountdown(string text)
 	{
-		if (energyCountdownText != null)
-		{
-			energyCountdownText.text = text;
-		}
+		energyCountdownText.text = text;
 	}
 
 	/// <summary>
@@ -88,7 +61,7 @@ public class QnShop : MonoBehaviour
 		int found = 0;
 		for (int i = 0; i < items.Length; i++)
 		{
-			if (items[i] != null && items[i].tab == tabIndex)
+			if (items[i].tab == tabIndex)
 			{
 				if (found == itemIndex)
 				{

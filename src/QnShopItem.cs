@@ -24,18 +24,9 @@ public class QnShopItem : MonoBehaviour
 		}
 	}
 
-	public QnShopItemInfo GetShopItem()
-	{
-		return _item;
-	}
-
 	public void SetShopItem(QnShopItemInfo item)
 	{
 		_item = item;
-		if (item == null)
-		{
-			return;
-		}
 		if (titleText != null)
 		{
 			titleText.text = TGlobalSingleton<QnGame>.Instance.GetLocalText(item.title);
@@ -55,10 +46,6 @@ public class QnShopItem : MonoBehaviour
 	/// </summary>
 	public void Buy()
 	{
-		if (_item == null)
-		{
-			return;
-		}
 		QnHudController hud = TPlainSingleton<QnHudController>.Instance;
 		if (hud.SpendCoins(_item.price))
 		{

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// On/off switch of the settings menu (music, sound effects, cellular data). The state is shown
-/// by the children named "on" and "off" when the toggle has them, otherwise by the element's
-/// animations 1 (on) and 2 (off).
+/// On/off switch of the settings menu (music, sound effects, cellular data), shown by the
+/// element's animations 1 (on) and 2 (off).
 /// </summary>
 public class QnToggle : MonoBehaviour
 {
@@ -28,38 +27,8 @@ public class QnToggle : MonoBehaviour
 		ShowState();
 	}
 
-	/// <summary>
-	/// Flips the toggle; the settings button calls this beside the HUD's ToggleMusic, ToggleSFX or
-	/// ToggleCellularData.
-	/// </summary>
-	public void Toggle()
-	{
-		if (activated)
-		{
-			Deactivate();
-		}
-		else
-		{
-			Activate();
-		}
-	}
-
 	private void ShowState()
 	{
-		Transform on = transform.Find("on");
-		Transform off = transform.Find("off");
-		if (on != null || off != null)
-		{
-			if (on != null)
-			{
-				on.gameObject.SetActive(activated);
-			}
-			if (off != null)
-			{
-				off.gameObject.SetActive(!activated);
-			}
-			return;
-		}
 		QnElement element = GetComponent<QnElement>();
 		if (element != null)
 		{

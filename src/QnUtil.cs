@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -36,10 +35,6 @@ public static class QnUtil
 
 	public static Vector3 CalculatePositionFromTransformToRectTransform(Canvas canvas, Vector3 worldPosition, Camera camera)
 	{
-		if (camera == null)
-		{
-			return worldPosition;
-		}
 		Vector3 screenPoint = camera.WorldToScreenPoint(worldPosition);
 		screenPoint.z = 0.0f;
 		return screenPoint;
@@ -47,10 +42,6 @@ public static class QnUtil
 
 	public static Vector3 CalculatePositionFromRectTransformToTransform(Canvas canvas, Vector3 rectPosition, Camera camera)
 	{
-		if (camera == null)
-		{
-			return rectPosition;
-		}
 		Vector3 worldPoint = camera.ScreenToWorldPoint(rectPosition);
 		worldPoint.z = 0.0f;
 		return worldPoint;
@@ -144,15 +135,6 @@ public static class QnUtil
 		{
 			seconds = 0;
 		}
-		int hours = seconds / 3600;
-		int minutes = (seconds % 3600) / 60;
-		int secs = seconds % 60;
-		StringBuilder text = new StringBuilder();
-		text.Append(hours.ToString("D2"));
-		text.Append(":");
-		text.Append(minutes.ToString("D2"));
-		text.Append(":");
-		text.Append(secs.ToString("D2"));
-		return text.ToString();
+		return (seconds / 3600).ToString("D2") + ":" + (seconds % 3600 / 60).ToString("D2") + ":" + (seconds % 60).ToString("D2");
 	}
 }

@@ -7,18 +7,10 @@ namespace Amazon
 {
     public class RegionEndpoint
     {
-        public static readonly RegionEndpoint EUCentral1 = new RegionEndpoint("eu-central-1");
+        public static readonly RegionEndpoint EUCentral1 = new RegionEndpoint();
 
-        private RegionEndpoint(string systemName)
+        private RegionEndpoint()
         {
-            SystemName = systemName;
-        }
-
-        public string SystemName { get; private set; }
-
-        public override string ToString()
-        {
-            return SystemName;
         }
     }
 
@@ -27,11 +19,10 @@ namespace Amazon
     {
         public enum HttpClientOption
         {
-            UnityWWW,
             UnityWebRequest
         }
 
-        public static HttpClientOption HttpClient { get; set; } = HttpClientOption.UnityWWW;
+        public static HttpClientOption HttpClient { get; set; }
     }
 
     public static class UnityInitializer

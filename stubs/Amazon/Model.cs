@@ -14,8 +14,6 @@ namespace Amazon.S3.Model
     {
         // Relative path inside the bucket, '/' separated.
         public string Key { get; set; }
-
-        public long Size { get; set; }
     }
 
     public class KeyVersion
@@ -34,17 +32,10 @@ namespace Amazon.S3.Model
 
     public class GetObjectRequest : AmazonWebServiceRequest
     {
-        public string BucketName { get; set; }
-
-        public string Key { get; set; }
     }
 
     public class GetObjectResponse : AmazonWebServiceResponse
     {
-        public string BucketName { get; set; }
-
-        public string Key { get; set; }
-
         public Stream ResponseStream { get; set; }
     }
 

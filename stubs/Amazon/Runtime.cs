@@ -11,10 +11,6 @@ namespace Amazon.Runtime
     {
     }
 
-    public class AsyncOptions
-    {
-    }
-
     public class AmazonServiceResult<TRequest, TResponse>
         where TRequest : AmazonWebServiceRequest
         where TResponse : AmazonWebServiceResponse

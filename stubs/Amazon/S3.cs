@@ -10,43 +10,31 @@ namespace Amazon.S3
 {
     public class S3CannedACL
     {
-        public static readonly S3CannedACL Private = new S3CannedACL("private");
+        public static readonly S3CannedACL Private = new S3CannedACL();
 
-        private S3CannedACL(string value)
+        private S3CannedACL()
         {
-            Value = value;
-        }
-
-        public string Value { get; private set; }
-
-        public override string ToString()
-        {
-            return Value;
         }
     }
 
     public class AmazonS3Exception : Exception
     {
-        public AmazonS3Exception(string errorCode, string message) : base(message)
+        public AmazonS3Exception(string message) : base(message)
         {
-            ErrorCode = errorCode;
         }
-
-        // The S3 error code, e.g. "NoSuchKey" or "NoSuchBucket".
-        public string ErrorCode { get; private set; }
     }
 
     public interface IAmazonS3
     {
-        void ListBucketsAsync(ListBucketsRequest request, AmazonServiceCallback<ListBucketsRequest, ListBucketsResponse> callback, AsyncOptions options = null);
+        void ListBucketsAsync(ListBucketsRequest request, AmazonServiceCallback<ListBucketsRequest, ListBucketsResponse> callback);
 
-        void GetObjectAsync(string bucketName, string key, AmazonServiceCallback<GetObjectRequest, GetObjectResponse> callback, AsyncOptions options = null);
+        void GetObjectAsync(string bucketName, string key, AmazonServiceCallback<GetObjectRequest, GetObjectResponse> callback);
 
-        void ListObjectsAsync(ListObjectsRequest request, AmazonServiceCallback<ListObjectsRequest, ListObjectsResponse> callback, AsyncOptions options = null);
+        void ListObjectsAsync(ListObjectsRequest request, AmazonServiceCallback<ListObjectsRequest, ListObjectsResponse> callback);
 
-        void PostObjectAsync(PostObjectRequest request, AmazonServiceCallback<PostObjectRequest, PostObjectResponse> callback, AsyncOptions options = null);
+        void PostObjectAsync(PostObjectRequest request, AmazonServiceCallback<PostObjectRequest, PostObjectResponse> callback);
 
-        void DeleteObjectsAsync(DeleteObjectsRequest request, AmazonServiceCallback<DeleteObjectsRequest, DeleteObjectsResponse> callback, AsyncOptions options = null);
+        void DeleteObjectsAsync(DeleteObjectsRequest request, AmazonServiceCallback<DeleteObjectsRequest, DeleteObjectsResponse> callback);
     }
 
     // Each call does its file work at once; the callback comes back through UnityInitializer's
@@ -80,7 +68,7 @@ namespace Amazon.S3
             }
         }
 
-        public void ListBucketsAsync(ListBucketsRequest request, AmazonServiceCallback<ListBucketsRequest, ListBucketsResponse> callback, AsyncOptions options = null)
+        public void ListBucketsAsync(ListBucketsRequest request, AmazonServiceCallback<ListBucketsRequest, ListBucketsResponse> callback)
         {
             Answer(request, callback, () =>
             {
@@ -102,26 +90,21 @@ namespace Amazon.S3
             });
         }
 
-        public void GetObjectAsync(string bucketName, string key, AmazonServiceCallback<GetObjectRequest, GetObjectResponse> callback, AsyncOptions options = null)
+        public void GetObjectAsync(string bucketName, string key, AmazonServiceCallback<GetObjectRequest, GetObjectResponse> callback)
         {
-            var request = new GetObjectRequest { BucketName = bucketName, Key = key };
+            var request = new GetObjectRequest();
             Answer(request, callback, () =>
             {
                 var file = KeyPath(BucketPath(bucketName), key);
-                if (file == null || !File.Exists(file))
+                if (!File.Exists(file))
                 {
-                    throw new AmazonS3Exception("NoSuchKey", "The specified key does not exist.");
+                    throw new AmazonS3Exception("The specified key does not exist.");
                 }
-                return new GetObjectResponse
-                {
-                    BucketName = bucketName,
-                    Key = key,
-                    ResponseStream = new MemoryStream(File.ReadAllBytes(file), false)
-                };
+                return new GetObjectResponse { ResponseStream = new MemoryStream(File.ReadAllBytes(file), false) };
             });
         }
 
-        public void ListObjectsAsync(ListObjectsRequest request, AmazonServiceCallback<ListObjectsRequest, ListObjectsResponse> callback, AsyncOptions options = null)
+        public void ListObjectsAsync(ListObjectsRequest request, AmazonServiceCallback<ListObjectsRequest, ListObjectsResponse> callback)
         {
             Answer(request, callback, () =>
             {
@@ -133,7 +116,7 @@ namespace Amazon.S3
                     var key = Path.GetRelativePath(bucket, file).Replace(Path.DirectorySeparatorChar, '/');
                     if (key.StartsWith(prefix, StringComparison.Ordinal))
                     {
-                        response.S3Objects.Add(new S3Object { Key = key, Size = new FileInfo(file).Length });
+                        response.S3Objects.Add(new S3Object { Key = key });
                     }
                 }
                 response.S3Objects.Sort((a, b) => string.CompareOrdinal(a.Key, b.Key));
@@ -141,19 +124,11 @@ namespace Amazon.S3
             });
         }
 
-        public void PostObjectAsync(PostObjectRequest request, AmazonServiceCallback<PostObjectRequest, PostObjectResponse> callback, AsyncOptions options = null)
+        public void PostObjectAsync(PostObjectRequest request, AmazonServiceCallback<PostObjectRequest, PostObjectResponse> callback)
         {
             Answer(request, callback, () =>
             {
                 var file = KeyPath(BucketPath(request.Bucket), request.Key);
-                if (file == null)
-                {
-                    throw new AmazonS3Exception("InvalidArgument", "The specified key is not valid.");
-                }
-                if (request.InputStream == null)
-                {
-                    throw new AmazonS3Exception("InvalidArgument", "The request has no content to upload.");
-                }
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
                 // The upload reads the stream to its end and closes it.
                 using (var input = request.InputStream)
@@ -165,7 +140,7 @@ namespace Amazon.S3
             });
         }
 
-        public void DeleteObjectsAsync(DeleteObjectsRequest request, AmazonServiceCallback<DeleteObjectsRequest, DeleteObjectsResponse> callback, AsyncOptions options = null)
+        public void DeleteObjectsAsync(DeleteObjectsRequest request, AmazonServiceCallback<DeleteObjectsRequest, DeleteObjectsResponse> callback)
         {
             Answer(request, callback, () =>
             {
@@ -176,10 +151,9 @@ namespace Amazon.S3
                     {
                         var file = KeyPath(bucket, version.Key);
                         // A missing key counts as deleted, as on S3.
-                        if (file != null && File.Exists(file))
+                        if (File.Exists(file))
                         {
                             File.Delete(file);
-                            RemoveEmptyFolders(Path.GetDirectoryName(file), bucket);
                         }
                     }
                 }
@@ -200,13 +174,9 @@ namespace Amazon.S3
             {
                 result = new AmazonServiceResult<TRequest, TResponse>(request, null, e);
             }
-            catch (ArgumentException e)
-            {
-                result = new AmazonServiceResult<TRequest, TResponse>(request, null, new AmazonS3Exception("InvalidArgument", e.Message));
-            }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
-                result = new AmazonServiceResult<TRequest, TResponse>(request, null, new AmazonS3Exception("InternalError", e.Message));
+                result = new AmazonServiceResult<TRequest, TResponse>(request, null, new AmazonS3Exception(e.Message));
             }
             if (callback != null)
             {
@@ -216,42 +186,18 @@ namespace Amazon.S3
 
         private static string BucketPath(string bucketName)
         {
-            if (string.IsNullOrEmpty(bucketName) || bucketName == "." || bucketName == ".."
-                || bucketName.IndexOfAny(new[] { '/', '\\' }) >= 0)
-            {
-                throw new AmazonS3Exception("InvalidBucketName", "The specified bucket is not valid.");
-            }
-            var path = Path.GetFullPath(Path.Combine(ServiceFolder, bucketName));
+            var path = Path.Combine(ServiceFolder, bucketName);
             if (!Directory.Exists(path))
             {
-                throw new AmazonS3Exception("NoSuchBucket", "The specified bucket does not exist.");
+                throw new AmazonS3Exception("The specified bucket does not exist.");
             }
             return path;
         }
 
-        // The file for a key, null when the key cannot name a file; keys that would leave the bucket folder are refused.
+        // The file for a key: keys are '/'-separated paths in the bucket folder.
         private static string KeyPath(string bucketPath, string key)
         {
-            if (string.IsNullOrEmpty(key) || key.EndsWith("/", StringComparison.Ordinal))
-            {
-                return null;
-            }
-            var path = Path.GetFullPath(Path.Combine(bucketPath, key.Replace('/', Path.DirectorySeparatorChar)));
-            if (!path.StartsWith(bucketPath + Path.DirectorySeparatorChar, StringComparison.Ordinal))
-            {
-                throw new AmazonS3Exception("InvalidArgument", "The specified key is not valid.");
-            }
-            return path;
-        }
-
-        private static void RemoveEmptyFolders(string folder, string bucketPath)
-        {
-            while (folder != null && folder.Length > bucketPath.Length
-                && Directory.Exists(folder) && Directory.GetFileSystemEntries(folder).Length == 0)
-            {
-                Directory.Delete(folder);
-                folder = Path.GetDirectoryName(folder);
-            }
+            return Path.Combine(bucketPath, key.Replace('/', Path.DirectorySeparatorChar));
         }
     }
 }

@@ -5,34 +5,11 @@ using UnityEngine;
 
 public static class GooglePlayDownloader
 {
-    private static string expansionFolder;
-    private static bool expansionFolderSet;
-
-    // From OBB_FOLDER, default <cwd>/Obb. The empty string stands for external storage being unavailable.
-    public static string ExpansionFolder
-    {
-        get
-        {
-            if (!expansionFolderSet)
-            {
-                expansionFolder = Environment.GetEnvironmentVariable("OBB_FOLDER")
-                    ?? Path.Combine(Directory.GetCurrentDirectory(), "Obb");
-                expansionFolderSet = true;
-            }
-            return expansionFolder;
-        }
-        set
-        {
-            expansionFolder = value;
-            expansionFolderSet = true;
-        }
-    }
-
-    // Null when external storage is unavailable.
+    // From OBB_FOLDER, default <cwd>/Obb; null (external storage unavailable) when OBB_FOLDER is empty.
     public static string GetExpansionFilePath()
     {
-        var folder = ExpansionFolder;
-        return string.IsNullOrEmpty(folder) ? null : folder;
+        var folder = Environment.GetEnvironmentVariable("OBB_FOLDER") ?? Path.Combine(Directory.GetCurrentDirectory(), "Obb");
+        return folder.Length == 0 ? null : folder;
     }
 
     // The path of a main expansion file (main.*.obb) in the folder, else null.

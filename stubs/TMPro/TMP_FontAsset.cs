@@ -1,7 +1,7 @@
 // Stands in for TMPro.TMP_FontAsset: a font asset known by name only.
 namespace TMPro
 {
-    public class TMP_FontAsset : TMP_Asset
+    public class TMP_FontAsset : UnityEngine.Object
     {
     }
 }

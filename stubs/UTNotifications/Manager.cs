@@ -10,7 +10,6 @@ namespace UTNotifications
         public string Title;
         public string Text;
         public int Id;
-        public string Profile;
     }
 
     public class Manager
@@ -41,8 +40,7 @@ namespace UTNotifications
                 TriggerInSeconds = triggerInSeconds,
                 Title = title,
                 Text = text,
-                Id = id,
-                Profile = notificationProfile
+                Id = id
             });
             Debug.Log("Notification " + id + " scheduled in " + triggerInSeconds + " s: \"" + title + "\" \"" + text + "\"");
         }

@@ -39,7 +39,7 @@ namespace UnityEngine
             {
                 return asset;
             }
-            GameObject prefab = EngineHost.BuildPrefab(name);
+            GameObject prefab = EngineLoop.BuildPrefab(name);
             if (prefab == null)
             {
                 return null;

@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.AudioSource: keeps clip, volume and play state; time runs in simulated
-// time while playing, and a clip with a known length stops (or loops) at its end. Nothing is heard.
+// Stands in for UnityEngine.AudioSource: keeps clip, volume and play state; the clips hosts give
+// have no known length, so what plays goes on until stopped. Nothing is heard.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -12,7 +12,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
 
         public AudioClip clip
@@ -23,9 +22,7 @@ namespace UnityEngine
                 if (_clip != value)
                 {
                     _clip = value;
-                    _playing = false;
-                    _paused = false;
-                    time = 0f;
+                    Stop();
                 }
             }
         }
@@ -41,14 +38,12 @@ namespace UnityEngine
             }
             _playing = true;
             _paused = false;
-            time = 0f;
         }
 
         public void Stop()
         {
             _playing = false;
             _paused = false;
-            time = 0f;
         }
 
         public void Pause()
@@ -56,32 +51,6 @@ namespace UnityEngine
             if (_playing)
             {
                 _paused = true;
-            }
-        }
-
-        public void UnPause()
-        {
-            _paused = false;
-        }
-
-        internal override void EngineUpdate(float deltaTime)
-        {
-            if (!isPlaying)
-            {
-                return;
-            }
-            time += deltaTime * System.Math.Abs(pitch);
-            float length = _clip != null ? _clip.length : 0f;
-            if (length > 0f && time >= length)
-            {
-                if (loop)
-                {
-                    time %= length;
-                }
-                else
-                {
-                    Stop();
-                }
             }
         }
     }

@@ -1,44 +1,19 @@
 // Stands in for UnityEngine.Bounds: an axis-aligned box given by centre and size.
-using System;
-
 namespace UnityEngine
 {
-    public struct Bounds : IEquatable<Bounds>
+    public struct Bounds
     {
-        private Vector3 _center;
-        private Vector3 _extents;
+        private readonly Vector3 _center;
 
         public Bounds(Vector3 center, Vector3 size)
         {
             _center = center;
-            _extents = size * 0.5f;
+            extents = size * 0.5f;
         }
 
-        public Vector3 center { get => _center; set => _center = value; }
-        public Vector3 size { get => _extents * 2f; set => _extents = value * 0.5f; }
-        public Vector3 extents { get => _extents; set => _extents = value; }
-        public Vector3 min { get => _center - _extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => _center + _extents; set => SetMinMax(min, value); }
-
-        public void SetMinMax(Vector3 min, Vector3 max)
-        {
-            _extents = (max - min) * 0.5f;
-            _center = min + _extents;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-
-        public bool Equals(Bounds other) => _center.Equals(other._center) && _extents.Equals(other._extents);
-        public override bool Equals(object obj) => obj is Bounds other && Equals(other);
-        public override int GetHashCode() => HashCode.Combine(_center, _extents);
-        public override string ToString() => "Center: " + _center + ", Extents: " + _extents;
+        public Vector3 size => extents * 2f;
+        public Vector3 extents { get; }
+        public Vector3 min => _center - extents;
+        public Vector3 max => _center + extents;
     }
 }

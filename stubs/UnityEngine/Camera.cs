@@ -4,10 +4,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        private float? _aspect;
-
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
         public float nearClipPlane { get; set; } = 0.3f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
@@ -30,20 +27,7 @@ namespace UnityEngine
         public int pixelWidth => (int)System.Math.Round(Screen.width * rect.width);
         public int pixelHeight => (int)System.Math.Round(Screen.height * rect.height);
 
-        // pixelWidth / pixelHeight unless set.
-        public float aspect
-        {
-            get
-            {
-                if (_aspect.HasValue)
-                {
-                    return _aspect.Value;
-                }
-                int h = pixelHeight;
-                return h > 0 ? (float)pixelWidth / h : 1f;
-            }
-            set => _aspect = value;
-        }
+        public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
 
         // Screen pixels (from the bottom-left of the screen) to world; world z = camera z + screen z.
         public Vector3 ScreenToWorldPoint(Vector3 position)

@@ -1,6 +1,5 @@
 // Stands in for UnityEngine.Component and UnityEngine.Behaviour: what every component shares
 // (its GameObject, Transform, lookups, messages) and the enabled switch.
-using System;
 
 namespace UnityEngine
 {
@@ -11,7 +10,6 @@ namespace UnityEngine
         internal bool awakeCalled;
         internal bool startCalled;
         internal bool enabledState;
-        internal bool destroyPending;
 
         public Component()
         {
@@ -38,29 +36,21 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => owner.tag;
-            set => owner.tag = value;
-        }
-
         public bool CompareTag(string tag) => owner.CompareTag(tag);
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-
-        public Component GetComponent(Type type) => owner.GetComponent(type);
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 
-        public void SendMessage(string methodName) => owner.SendMessage(methodName);
+        public void SendMessage(string methodName) => EngineLoop.SendMessage(owner, methodName, null, false, SendMessageOptions.RequireReceiver);
 
-        public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
+        public void SendMessage(string methodName, SendMessageOptions options) => EngineLoop.SendMessage(owner, methodName, null, false, options);
 
-        public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value) => EngineLoop.SendMessage(owner, methodName, value, true, SendMessageOptions.RequireReceiver);
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => EngineLoop.SendMessage(owner, methodName, value, true, options);
     }
 
     public class Behaviour : Component

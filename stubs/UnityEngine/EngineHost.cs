@@ -8,6 +8,8 @@ namespace UnityEngine
 {
     public static class EngineHost
     {
+        private const float FrameTime = 1f / 30f;
+
         private static string _persistentDataPath;
         private static string _streamingAssetsPath;
         private static string _resourcesPath;
@@ -71,7 +73,6 @@ namespace UnityEngine
                 }
                 return _platform.Value;
             }
-            set => _platform = value;
         }
 
         // UNITY_SCREEN_WIDTH, default 1920.
@@ -88,7 +89,7 @@ namespace UnityEngine
             set => _screenHeight = value;
         }
 
-        // UNITY_CLIP_SECONDS, default 3: the length of a blank VideoClip.
+        // UNITY_CLIP_SECONDS, default 3: the length the host gives video clips.
         public static float ClipLength
         {
             get
@@ -100,7 +101,6 @@ namespace UnityEngine
                 }
                 return _clipLength.Value;
             }
-            set => _clipLength = value;
         }
 
         // UNITY_SPRITE_SIZE "w,h" in pixels, default 100,100: the size of blank sprites and textures.
@@ -126,7 +126,6 @@ namespace UnityEngine
                 }
                 return _blankSpriteSize.Value;
             }
-            set => _blankSpriteSize = value;
         }
 
         // Every line Debug prints, as printed ("Warning: " / "Error: " prefixes included).
@@ -134,32 +133,24 @@ namespace UnityEngine
 
         // One frame: Time, Input, Starts, Update, invokes, coroutines, triggers, LateUpdate,
         // Behaviour updates, end-of-frame coroutines, destruction, deferred scene loads.
-        public static void Frame(float deltaTime = 1f / 30f)
+        public static void Frame()
         {
-            EngineLoop.Frame(deltaTime);
+            EngineLoop.Frame(FrameTime);
         }
 
-        public static void RunFor(float seconds, float deltaTime = 1f / 30f)
+        public static void RunFor(float seconds, float deltaTime = FrameTime)
         {
-            if (deltaTime <= 0f)
-            {
-                throw new ArgumentOutOfRangeException(nameof(deltaTime));
-            }
             int frames = Math.Max(0, (int)Math.Ceiling(seconds / deltaTime - 1e-4));
             for (int i = 0; i < frames; i++)
             {
-                Frame(deltaTime);
+                EngineLoop.Frame(deltaTime);
             }
         }
 
         // Runs frames until condition() is true (checked before each frame) or maxSeconds of simulated
         // time have passed; returns whether the condition became true.
-        public static bool RunUntil(Func<bool> condition, float maxSeconds, float deltaTime = 1f / 30f)
+        public static bool RunUntil(Func<bool> condition, float maxSeconds)
         {
-            if (deltaTime <= 0f)
-            {
-                throw new ArgumentOutOfRangeException(nameof(deltaTime));
-            }
             double elapsed = 0;
             while (true)
             {
@@ -171,8 +162,8 @@ namespace UnityEngine
                 {
                     return false;
                 }
-                Frame(deltaTime);
-                elapsed += deltaTime;
+                Frame();
+                elapsed += FrameTime;
             }
         }
 
@@ -188,12 +179,6 @@ namespace UnityEngine
         {
             EngineLoop.prefabBuilders[assetName] = build;
             EngineLoop.prefabCache.Remove(assetName);
-        }
-
-        // The prefab asset for that name (built once), or null when none is registered.
-        public static GameObject BuildPrefab(string assetName)
-        {
-            return EngineLoop.BuildPrefab(assetName);
         }
 
         // Gives each null public or [SerializeField] GameObject/component field of the component a

@@ -18,9 +18,7 @@ namespace UnityEngine
             NextFrame,
             Seconds,
             EndOfFrame,
-            Coroutine,
-            Custom,
-            Polled
+            Coroutine
         }
 
         private sealed class InvokeEntry
@@ -54,22 +52,21 @@ namespace UnityEngine
         private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly Dictionary<long, KeyValuePair<Collider2D, Collider2D>> triggerPairs = new Dictionary<long, KeyValuePair<Collider2D, Collider2D>>();
-        private static readonly List<KeyValuePair<string, LoadSceneMode>> pendingLoads = new List<KeyValuePair<string, LoadSceneMode>>();
+        private static readonly List<string> pendingLoads = new List<string>();
         private static readonly Dictionary<(Type, string), MethodInfo> parameterlessCache = new Dictionary<(Type, string), MethodInfo>();
         private static readonly Dictionary<(Type, string), MethodInfo[]> candidatesCache = new Dictionary<(Type, string), MethodInfo[]>();
         private static readonly Dictionary<Type, FieldInfo[]> placeholderFieldsCache = new Dictionary<Type, FieldInfo[]>();
         private static readonly Dictionary<Type, bool> triggerReceiverCache = new Dictionary<Type, bool>();
-        private static readonly Dictionary<Type, bool> engineUpdateCache = new Dictionary<Type, bool>();
 
-        private static readonly string[] VisualParts =
+        private static readonly Type[] VisualParts =
         {
-            "UnityEngine.UI.Image",
-            "UnityEngine.SpriteRenderer",
-            "TMPro.TextMeshProUGUI",
-            "TMPro.TextMeshPro",
-            "UnityEngine.Animator",
-            "UnityEngine.Animation",
-            "UnityEngine.BoxCollider2D"
+            typeof(UI.Image),
+            typeof(SpriteRenderer),
+            typeof(TMPro.TextMeshProUGUI),
+            typeof(TMPro.TextMeshPro),
+            typeof(Animator),
+            typeof(Animation),
+            typeof(BoxCollider2D)
         };
 
         private static bool inFrame;
@@ -81,21 +78,11 @@ namespace UnityEngine
 
         // ---- objects and components ----
 
-        internal static void InitGameObject(GameObject go, bool rectTransform)
+        internal static void InitGameObject(GameObject go)
         {
             go.isAsset = prefabBuildDepth > 0;
             go.sceneName = SceneManager.activeSceneName;
-            GameObject previous = constructingOwner;
-            constructingOwner = go;
-            Transform t;
-            try
-            {
-                t = rectTransform ? new RectTransform() : new Transform();
-            }
-            finally
-            {
-                constructingOwner = previous;
-            }
+            Transform t = new Transform();
             t.owner = go;
             go.transformComponent = t;
             go.components.Add(t);
@@ -113,32 +100,11 @@ namespace UnityEngine
                 Debug.LogError("AddComponent on a destroyed GameObject.");
                 return null;
             }
-            if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters)
-            {
-                Debug.LogError("AddComponent asking for invalid type '" + type + "'");
-                return null;
-            }
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                if (type.IsInstanceOfType(go.transform))
-                {
-                    return go.transform;
-                }
-                if (type == typeof(RectTransform))
-                {
-                    return ReplaceWithRectTransform(go);
-                }
-                Debug.LogError("AddComponent asking for invalid type '" + type + "'");
-                return null;
-            }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (go.GetComponent(require.m_Type0) == null)
                 {
-                    if (needed != null && !needed.IsAbstract && go.GetComponent(needed) == null)
-                    {
-                        AddComponent(go, needed);
-                    }
+                    AddComponent(go, require.m_Type0);
                 }
             }
 
@@ -171,44 +137,6 @@ namespace UnityEngine
             return c;
         }
 
-        private static Transform ReplaceWithRectTransform(GameObject go)
-        {
-            Transform old = go.transformComponent;
-            GameObject previous = constructingOwner;
-            constructingOwner = go;
-            RectTransform rt;
-            try
-            {
-                rt = new RectTransform();
-            }
-            finally
-            {
-                constructingOwner = previous;
-            }
-            rt.owner = go;
-            rt.localPosition = old.localPosition;
-            rt.localScale = old.localScale;
-            rt.parentTransform = old.parentTransform;
-            rt.children = old.children;
-            foreach (Transform child in rt.children)
-            {
-                child.parentTransform = rt;
-            }
-            if (old.parentTransform != null)
-            {
-                List<Transform> siblings = old.parentTransform.children;
-                siblings[IndexOfRef(siblings, old)] = rt;
-            }
-            go.components[IndexOfRef(go.components, old)] = rt;
-            if (!go.isAsset)
-            {
-                components[IndexOfRef(components, old)] = rt;
-            }
-            go.transformComponent = rt;
-            old.destroyed = true;
-            return rt;
-        }
-
         private static int IndexOfRef<T>(List<T> list, T item) where T : class
         {
             for (int i = 0; i < list.Count; i++)
@@ -226,7 +154,6 @@ namespace UnityEngine
         {
             if (!(c is MonoBehaviour mb))
             {
-                c.awakeCalled = true;
                 return;
             }
             if (!mb.awakeCalled)
@@ -320,28 +247,18 @@ namespace UnityEngine
             }
         }
 
+        // Live components of the type, in creation order; the array has the element type asked for.
         internal static Object[] FindObjects(Type type, bool includeInactive)
         {
             List<Object> found = new List<Object>();
-            if (type != null)
+            foreach (Component c in components)
             {
-                foreach (GameObject go in gameObjects)
+                if (!c.destroyed && type.IsInstanceOfType(c) && (includeInactive || c.owner.activeInHierarchy))
                 {
-                    if (!go.destroyed && type.IsInstanceOfType(go) && (includeInactive || go.activeInHierarchy))
-                    {
-                        found.Add(go);
-                    }
-                }
-                foreach (Component c in components)
-                {
-                    if (!c.destroyed && type.IsInstanceOfType(c) && (includeInactive || c.owner.activeInHierarchy))
-                    {
-                        found.Add(c);
-                    }
+                    found.Add(c);
                 }
             }
-            Type elementType = type != null && typeof(Object).IsAssignableFrom(type) ? type : typeof(Object);
-            Array result = Array.CreateInstance(elementType, found.Count);
+            Array result = Array.CreateInstance(type, found.Count);
             for (int i = 0; i < found.Count; i++)
             {
                 result.SetValue(found[i], i);
@@ -403,44 +320,14 @@ namespace UnityEngine
                 foreach (MethodInfo m in Candidates(type, name))
                 {
                     ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 1 && TryConvert(ps[0].ParameterType, value, out object converted))
+                    if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value)))
                     {
-                        args = new[] { converted };
+                        args = new[] { value };
                         return m;
                     }
                 }
             }
             return FindMethod(type, name);
-        }
-
-        private static bool TryConvert(Type target, object value, out object converted)
-        {
-            converted = value;
-            if (target.IsByRef)
-            {
-                return false;
-            }
-            if (value == null)
-            {
-                return !target.IsValueType || Nullable.GetUnderlyingType(target) != null;
-            }
-            if (target.IsInstanceOfType(value))
-            {
-                return true;
-            }
-            if (target.IsPrimitive && value is IConvertible && value.GetType().IsPrimitive)
-            {
-                try
-                {
-                    converted = Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
-                    return true;
-                }
-                catch (Exception)
-                {
-                    return false;
-                }
-            }
-            return false;
         }
 
         // Calls a method of a script, logging what it throws as Unity does; returns its result.
@@ -568,18 +455,6 @@ namespace UnityEngine
                 }
             }
             invokes.RemoveAll(e => e.cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string methodName)
-        {
-            foreach (InvokeEntry e in invokes)
-            {
-                if (!e.cancelled && ReferenceEquals(e.target, target) && (methodName == null || e.name == methodName))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         // Due invokes in order of due time; they run on inactive objects too, not on destroyed ones.
@@ -743,25 +618,12 @@ namespace UnityEngine
                             co.wait = other.done ? WaitKind.NextFrame : WaitKind.Coroutine;
                             co.waitFor = other;
                             return;
-                        case CustomYieldInstruction custom:
-                            co.wait = WaitKind.Custom;
-                            co.waitObject = custom;
-                            return;
                         case IEnumerator nested:
                             co.stack.Add(nested);
                             continue;
                         default:
-                            // e.g. a request object: wait while its isDone is false.
-                            PropertyInfo isDone = yielded.GetType().GetProperty("isDone", BindingFlags.Instance | BindingFlags.Public);
-                            if (isDone != null && isDone.PropertyType == typeof(bool))
-                            {
-                                co.wait = WaitKind.Polled;
-                                co.waitObject = yielded;
-                            }
-                            else
-                            {
-                                co.wait = WaitKind.NextFrame;
-                            }
+                            // e.g. a WWW, which is done at once.
+                            co.wait = WaitKind.NextFrame;
                             return;
                     }
                 }
@@ -790,10 +652,6 @@ namespace UnityEngine
                     return Time.timeValue + TimeEpsilon >= co.wakeTime;
                 case WaitKind.Coroutine:
                     return co.waitFor == null || co.waitFor.done;
-                case WaitKind.Custom:
-                    return !((CustomYieldInstruction)co.waitObject).keepWaiting;
-                case WaitKind.Polled:
-                    return (bool)co.waitObject.GetType().GetProperty("isDone", BindingFlags.Instance | BindingFlags.Public).GetValue(co.waitObject);
                 default:
                     return false;
             }
@@ -813,22 +671,10 @@ namespace UnityEngine
                     Finish(co);
                     continue;
                 }
-                bool ready;
-                try
-                {
-                    ready = IsReady(co, endOfFrame);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e);
-                    Finish(co);
-                    continue;
-                }
-                if (ready)
+                if (IsReady(co, endOfFrame))
                 {
                     co.wait = WaitKind.None;
                     co.waitFor = null;
-                    co.waitObject = null;
                     Step(co);
                 }
             }
@@ -1022,7 +868,7 @@ namespace UnityEngine
         {
             foreach (Component c in components.ToArray())
             {
-                if (c is Behaviour b && OverridesEngineUpdate(b.GetType()) && b.isActiveAndEnabled)
+                if (c is Behaviour b && b.isActiveAndEnabled)
                 {
                     try
                     {
@@ -1036,17 +882,6 @@ namespace UnityEngine
             }
         }
 
-        private static bool OverridesEngineUpdate(Type type)
-        {
-            if (!engineUpdateCache.TryGetValue(type, out bool overrides))
-            {
-                MethodInfo m = type.GetMethod("EngineUpdate", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                overrides = m != null && m.DeclaringType != typeof(Behaviour);
-                engineUpdateCache[type] = overrides;
-            }
-            return overrides;
-        }
-
         // ---- destruction ----
 
         internal static void RequestDestroy(Object obj)
@@ -1055,18 +890,9 @@ namespace UnityEngine
             {
                 return;
             }
-            if (obj is Transform t)
-            {
-                Debug.LogError("Can't destroy Transform component of '" + t.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead. Destroying the transform component is not allowed.");
-                return;
-            }
             if (IndexOfRef(pendingDestroy, obj) < 0)
             {
                 pendingDestroy.Add(obj);
-            }
-            if (obj is Component c)
-            {
-                c.destroyPending = true;
             }
         }
 
@@ -1078,12 +904,12 @@ namespace UnityEngine
                 pendingDestroy.Clear();
                 foreach (Object o in batch)
                 {
-                    DestroyNow(o, true);
+                    DestroyNow(o);
                 }
             }
         }
 
-        private static void DestroyNow(Object o, bool callbacks)
+        private static void DestroyNow(Object o)
         {
             if (!Object.IsAlive(o))
             {
@@ -1091,32 +917,25 @@ namespace UnityEngine
             }
             if (o is GameObject go)
             {
-                DestroyGameObjectNow(go, callbacks);
-            }
-            else if (o is Component c)
-            {
-                DestroyComponentNow(c, callbacks);
+                DestroyGameObjectNow(go);
             }
             else
             {
-                o.destroyed = true;
+                DestroyComponentNow((Component)o);
             }
         }
 
-        private static void DestroyGameObjectNow(GameObject go, bool callbacks)
+        private static void DestroyGameObjectNow(GameObject go)
         {
             if (go.destroyed)
             {
                 return;
             }
-            if (callbacks && go.activeInHierarchy)
+            if (go.activeInHierarchy)
             {
                 DeactivateTree(go);
             }
-            if (callbacks)
-            {
-                CallOnDestroy(go);
-            }
+            CallOnDestroy(go);
             if (go.destroyed)
             {
                 return;
@@ -1168,13 +987,9 @@ namespace UnityEngine
             }
         }
 
-        private static void DestroyComponentNow(Component c, bool callbacks)
+        private static void DestroyComponentNow(Component c)
         {
-            if (c is Transform)
-            {
-                return;
-            }
-            if (callbacks && c is MonoBehaviour mb)
+            if (c is MonoBehaviour mb)
             {
                 if (mb.enabledState)
                 {
@@ -1213,14 +1028,14 @@ namespace UnityEngine
 
         // ---- scenes ----
 
-        internal static void LoadScene(string sceneName, LoadSceneMode mode)
+        internal static void LoadScene(string sceneName)
         {
             if (sceneName == null || !sceneBuilders.ContainsKey(sceneName))
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\nTo add a scene to the build settings use the menu File->Build Settings...");
                 return;
             }
-            pendingLoads.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
+            pendingLoads.Add(sceneName);
             ProcessPendingLoads();
         }
 
@@ -1228,26 +1043,23 @@ namespace UnityEngine
         {
             while (deferDepth == 0 && pendingLoads.Count > 0)
             {
-                KeyValuePair<string, LoadSceneMode> load = pendingLoads[0];
+                string sceneName = pendingLoads[0];
                 pendingLoads.RemoveAt(0);
-                if (sceneBuilders.TryGetValue(load.Key, out Action build))
+                if (sceneBuilders.TryGetValue(sceneName, out Action build))
                 {
-                    DoLoad(load.Key, load.Value, build);
+                    DoLoad(sceneName, build);
                 }
             }
         }
 
-        private static void DoLoad(string sceneName, LoadSceneMode mode, Action build)
+        // Single mode: the root objects of the scenes (not DontDestroyOnLoad ones) go first.
+        private static void DoLoad(string sceneName, Action build)
         {
-            string previousActive = SceneManager.activeSceneName;
-            if (mode == LoadSceneMode.Single)
+            foreach (GameObject go in gameObjects.ToArray())
             {
-                foreach (GameObject go in gameObjects.ToArray())
+                if (!go.destroyed && go.transformComponent.parentTransform == null && go.sceneName != SceneManager.DontDestroyOnLoadName)
                 {
-                    if (!go.destroyed && go.transformComponent.parentTransform == null && go.sceneName != SceneManager.DontDestroyOnLoadName)
-                    {
-                        DestroyGameObjectNow(go, true);
-                    }
+                    DestroyGameObjectNow(go);
                 }
             }
             SceneManager.activeSceneName = sceneName;
@@ -1262,11 +1074,7 @@ namespace UnityEngine
                 {
                     Debug.LogException(e);
                 }
-                if (mode == LoadSceneMode.Additive)
-                {
-                    SceneManager.activeSceneName = previousActive;
-                }
-                SceneManager.RaiseSceneLoaded(new Scene(sceneName), mode);
+                SceneManager.RaiseSceneLoaded(new Scene(sceneName), LoadSceneMode.Single);
             }
             finally
             {
@@ -1308,49 +1116,16 @@ namespace UnityEngine
             {
                 return null;
             }
-            MarkAsset(prefab.transform.root.gameObject);
+            // Objects made while a prefab builds are assets already (see InitGameObject).
             prefabCache[assetName] = prefab;
             return prefab;
         }
 
-        private static void MarkAsset(GameObject go)
+        internal static GameObject Instantiate(GameObject source)
         {
-            go.isAsset = true;
-            int i = IndexOfRef(gameObjects, go);
-            if (i >= 0)
-            {
-                gameObjects.RemoveAt(i);
-            }
-            foreach (Component c in go.components)
-            {
-                int j = IndexOfRef(components, c);
-                if (j >= 0)
-                {
-                    components.RemoveAt(j);
-                }
-            }
-            foreach (Transform child in go.transformComponent.children)
-            {
-                MarkAsset(child.gameObject);
-            }
-        }
-
-        internal static Object Instantiate(Object original, Transform parent)
-        {
-            if (!Object.IsAlive(original))
+            if (!Object.IsAlive(source))
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            GameObject source = original as GameObject;
-            if (ReferenceEquals(source, null) && original is Component comp)
-            {
-                source = comp.gameObject;
-            }
-            if (ReferenceEquals(source, null))
-            {
-                Object copy = original.CloneShallow();
-                copy.name = original.name + "(Clone)";
-                return copy;
             }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root = CloneTree(source, map);
@@ -1363,16 +1138,11 @@ namespace UnityEngine
                 }
             }
             Register(root);
-            if (Object.IsAlive(parent))
-            {
-                root.transformComponent.parentTransform = parent;
-                parent.children.Add(root.transformComponent);
-            }
             if (root.activeInHierarchy)
             {
                 ActivateTree(root);
             }
-            return map[original];
+            return root;
         }
 
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
@@ -1395,7 +1165,6 @@ namespace UnityEngine
                 copy.awakeCalled = false;
                 copy.startCalled = false;
                 copy.enabledState = false;
-                copy.destroyPending = false;
                 go.components.Add(copy);
                 map[c] = copy;
                 if (copy is Transform tc)
@@ -1484,7 +1253,7 @@ namespace UnityEngine
                     continue;
                 }
                 Type type = f.FieldType;
-                GameObject child = new GameObject(f.Name, type == typeof(RectTransform) ? new[] { typeof(RectTransform) } : null);
+                GameObject child = new GameObject(f.Name);
                 // Built inactive so that Awake sees the finished placeholder.
                 child.SetActive(false);
                 child.transform.SetParent(component.transform, false);
@@ -1502,10 +1271,9 @@ namespace UnityEngine
                     bool gameScript = typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != typeof(Component).Assembly;
                     if (gameScript)
                     {
-                        foreach (string partName in VisualParts)
+                        foreach (Type part in VisualParts)
                         {
-                            Type part = typeof(Component).Assembly.GetType(partName);
-                            if (part != null && child.GetComponent(part) == null)
+                            if (child.GetComponent(part) == null)
                             {
                                 AddComponent(child, part);
                             }
@@ -1575,19 +1343,12 @@ namespace UnityEngine
             Vector3 world = target.transform.position;
             Vector3 screen = cam != null ? cam.WorldToScreenPoint(world) : world;
             Input.SetMousePosition(screen);
-            PointerEventData data = new PointerEventData
-            {
-                position = screen,
-                pressPosition = screen,
-                clickCount = 1,
-                pointerPress = target
-            };
+            PointerEventData data = new PointerEventData { position = screen };
             deferDepth++;
             try
             {
                 ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
                 ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
-                ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
             }
             finally
             {

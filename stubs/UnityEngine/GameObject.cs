@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.GameObject: components, activation, tags, Find, scene membership and
-// SendMessage; and for UnityEngine.SendMessageOptions.
+// Stands in for UnityEngine.GameObject: components, activation, tags, Find and scene membership;
+// and for UnityEngine.SendMessageOptions (SendMessage itself is on Component).
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -21,43 +21,16 @@ namespace UnityEngine
         internal string sceneName;
         // A prefab asset: not part of any scene, never active, gets no callbacks.
         internal bool isAsset;
-        private string _tag = "Untagged";
 
         public GameObject()
-            : this("New Game Object", null)
+            : this("New Game Object")
         {
         }
 
         public GameObject(string name)
-            : this(name, null)
-        {
-        }
-
-        public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            bool rect = false;
-            if (components != null)
-            {
-                foreach (Type t in components)
-                {
-                    if (t != null && typeof(RectTransform).IsAssignableFrom(t))
-                    {
-                        rect = true;
-                    }
-                }
-            }
-            EngineLoop.InitGameObject(this, rect);
-            if (components != null)
-            {
-                foreach (Type t in components)
-                {
-                    if (t != null && !typeof(Transform).IsAssignableFrom(t))
-                    {
-                        AddComponent(t);
-                    }
-                }
-            }
+            EngineLoop.InitGameObject(this);
         }
 
         // Used by Instantiate: the clone machinery sets everything up.
@@ -84,13 +57,9 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => _tag;
-            set => _tag = string.IsNullOrEmpty(value) ? "Untagged" : value;
-        }
+        public string tag { get; set; } = "Untagged";
 
-        public bool CompareTag(string tag) => _tag == tag;
+        public bool CompareTag(string tag) => this.tag == tag;
 
         public Scene scene
         {
@@ -149,14 +118,9 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
             List<Component> found = new List<Component>();
-            CollectInChildren(this, type, includeInactive, found, true);
-            return found.Count > 0 ? found[0] : null;
+            CollectInChildren(this, typeof(T), includeInactive, found, true);
+            return found.Count > 0 ? (T)(object)found[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -199,59 +163,14 @@ namespace UnityEngine
             return false;
         }
 
-        public void SendMessage(string methodName)
-        {
-            EngineLoop.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            EngineLoop.SendMessage(this, methodName, null, false, options);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            EngineLoop.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            EngineLoop.SendMessage(this, methodName, value, true, options);
-        }
-
-        // Active objects only; a name with '/' is a path from a root object.
+        // The first active object of that name.
         public static GameObject Find(string name)
         {
-            if (name == null)
+            foreach (GameObject go in EngineLoop.gameObjects)
             {
-                return null;
-            }
-            string first = name;
-            string rest = null;
-            int slash = name.IndexOf('/');
-            if (slash >= 0)
-            {
-                first = name.Substring(0, slash);
-                rest = name.Substring(slash + 1);
-            }
-            foreach (GameObject go in EngineLoop.gameObjects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy || go.name != first)
-                {
-                    continue;
-                }
-                if (rest == null)
+                if (!go.destroyed && go.activeInHierarchy && go.name == name)
                 {
                     return go;
-                }
-                if (go.transform.parent != null)
-                {
-                    continue;
-                }
-                Transform t = go.transform.Find(rest);
-                if (t != null && t.gameObject.activeInHierarchy)
-                {
-                    return t.gameObject;
                 }
             }
             return null;

@@ -31,8 +31,6 @@ namespace UnityEngine
             _name = value ?? string.Empty;
         }
 
-        public int GetInstanceID() => instanceId;
-
         internal static bool IsAlive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 
         public static implicit operator bool(Object exists) => IsAlive(exists);
@@ -100,24 +98,10 @@ namespace UnityEngine
             go.transform.root.gameObject.sceneName = SceneManagement.SceneManager.DontDestroyOnLoadName;
         }
 
+        // Copies a GameObject with its children and components.
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)EngineLoop.Instantiate(original, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)EngineLoop.Instantiate(original, parent);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return EngineLoop.Instantiate(original, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return EngineLoop.Instantiate(original, parent);
+            return EngineLoop.Instantiate(original as GameObject) as T;
         }
 
         public static T FindObjectOfType<T>() where T : Object

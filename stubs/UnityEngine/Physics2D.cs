@@ -5,42 +5,21 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; } = Vector2.zero;
-
         public abstract Bounds bounds { get; }
-
-        public bool OverlapPoint(Vector2 point)
-        {
-            Bounds b = bounds;
-            Vector3 min = b.min;
-            Vector3 max = b.max;
-            return point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
-        }
-
-        internal bool Overlaps(Collider2D other)
-        {
-            Bounds a = bounds;
-            Bounds b = other.bounds;
-            return a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
-        }
     }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
 
-        // size and offset scaled by the object's world scale, around its world position.
+        // size scaled by the object's world scale, around its world position.
         public override Bounds bounds
         {
             get
             {
                 Vector3 scale = transform.lossyScale;
-                Vector3 p = transform.position;
-                Vector2 o = offset;
-                Vector3 center = new Vector3(p.x + o.x * scale.x, p.y + o.y * scale.y, p.z);
                 Vector3 s = new Vector3(System.Math.Abs(size.x * scale.x), System.Math.Abs(size.y * scale.y), 0f);
-                return new Bounds(center, s);
+                return new Bounds(transform.position, s);
             }
         }
     }
@@ -48,8 +27,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; set; }
-        public Vector2 point { get; set; }
-        public float distance { get; set; }
 
         public Transform transform => collider != null ? collider.transform : null;
 
@@ -64,12 +41,17 @@ namespace UnityEngine
         {
             foreach (Component c in EngineLoop.components.ToArray())
             {
-                if (c is Collider2D col && col.isActiveAndEnabled && col.OverlapPoint(origin))
+                if (c is Collider2D col && col.isActiveAndEnabled && Contains(col.bounds, origin))
                 {
-                    return new RaycastHit2D { collider = col, point = origin, distance = 0f };
+                    return new RaycastHit2D { collider = col };
                 }
             }
             return default(RaycastHit2D);
+        }
+
+        private static bool Contains(Bounds b, Vector2 point)
+        {
+            return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
         }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
             _random = new System.Random(seed);
         }
 
-        public static float value => (float)_random.NextDouble();
-
         public static int Range(int minInclusive, int maxExclusive)
         {
             if (maxExclusive <= minInclusive)

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.TextAsset: the text or raw bytes of a file under Resources.
+// Stands in for UnityEngine.TextAsset: the text of a file under Resources.
 using System.Text;
 
 namespace UnityEngine
@@ -7,37 +7,20 @@ namespace UnityEngine
     {
         private readonly byte[] _bytes;
 
-        public TextAsset()
-            : this(string.Empty)
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            _bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
-        }
-
         internal TextAsset(byte[] bytes, string assetName)
         {
-            _bytes = bytes ?? new byte[0];
+            _bytes = bytes;
             name = assetName;
         }
 
-        public byte[] bytes => (byte[])_bytes.Clone();
-
-        public string text => DecodeText(_bytes);
-
-        public override string ToString() => text;
-
         // UTF-8 without the byte order mark, as Unity decodes text assets.
-        internal static string DecodeText(byte[] data)
+        public string text
         {
-            if (data == null || data.Length == 0)
+            get
             {
-                return string.Empty;
+                int start = _bytes.Length >= 3 && _bytes[0] == 0xEF && _bytes[1] == 0xBB && _bytes[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(_bytes, start, _bytes.Length - start);
             }
-            int start = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
-            return Encoding.UTF8.GetString(data, start, data.Length - start);
         }
     }
 }

@@ -3,19 +3,8 @@ namespace UnityEngine
 {
     public class Texture : Object
     {
-        private int _width;
-        private int _height;
+        public int width { get; internal set; }
 
-        public virtual int width
-        {
-            get => _width;
-            set => _width = value;
-        }
-
-        public virtual int height
-        {
-            get => _height;
-            set => _height = value;
-        }
+        public int height { get; internal set; }
     }
 }

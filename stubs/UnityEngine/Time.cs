@@ -9,6 +9,5 @@ namespace UnityEngine
 
         public static float time => (float)timeValue;
         public static float deltaTime => deltaTimeValue;
-        public static int frameCount => frameCountValue;
     }
 }

@@ -58,11 +58,7 @@ namespace UnityEngine
             }
         }
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value, true);
-        }
+        public Transform parent => parentTransform;
 
         public Transform root
         {
@@ -84,35 +80,20 @@ namespace UnityEngine
             return children[index];
         }
 
-        // Direct children by name; a name with '/' is a path. Inactive children are found too.
+        // The direct child of that name, inactive ones included.
         public Transform Find(string n)
         {
-            if (n == null)
+            foreach (Transform child in children)
             {
-                return null;
-            }
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform child in current.children)
+                if (child.name == n)
                 {
-                    if (child.name == part)
-                    {
-                        next = child;
-                        break;
-                    }
+                    return child;
                 }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
             }
-            return current;
+            return null;
         }
 
-        public bool IsChildOf(Transform other)
+        private bool IsChildOf(Transform other)
         {
             for (Transform t = this; t != null; t = t.parentTransform)
             {

@@ -6,11 +6,13 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : IDisposable
     {
         private readonly byte[] _bytes;
         private readonly string _error;
         private AssetBundle _assetBundle;
+
+        private readonly string url;
 
         public WWW(string url)
         {
@@ -25,17 +27,11 @@ namespace UnityEngine
             _error = error;
         }
 
-        public string url { get; }
         public bool isDone => true;
         public float progress => 1f;
-        public override bool keepWaiting => false;
 
         // null when the request succeeded.
         public string error => _error;
-
-        public byte[] bytes => _error == null ? (byte[])_bytes.Clone() : new byte[0];
-
-        public string text => _error == null ? TextAsset.DecodeText(_bytes) : string.Empty;
 
         // A new texture on each read, as in Unity; null when the request failed.
         public Texture2D texture => _error == null ? Texture2D.FromEncoded(_bytes, FileName(url)) : null;
@@ -66,7 +62,7 @@ namespace UnityEngine
 
         // A bundle already stored for this exact url and version comes from the cache; otherwise the
         // file must exist, and it is then recorded in Caching.
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc = 0)
+        public static WWW LoadFromCacheOrDownload(string url, int version)
         {
             if (Caching.IsVersionCached(url, version))
             {
@@ -110,7 +106,8 @@ namespace UnityEngine
             }
             if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
             {
-                string path = LocalPath(url.Substring("file://".Length));
+                // "file:////data/x" and "file:///data/x" give "/data/x".
+                string path = "/" + url.Substring("file://".Length).TrimStart('/');
                 if (!File.Exists(path))
                 {
                     return "Couldn't open file " + path + ": File not found";
@@ -147,21 +144,6 @@ namespace UnityEngine
                 return null;
             }
             return "Unsupported URL";
-        }
-
-        // "file:///C:/x" gives "C:/x"; "file:////data/x" and "file:///data/x" give "/data/x".
-        private static string LocalPath(string rest)
-        {
-            string path = rest;
-            if (path.StartsWith("/"))
-            {
-                path = "/" + path.TrimStart('/');
-                if (path.Length >= 3 && char.IsLetter(path[1]) && path[2] == ':')
-                {
-                    path = path.Substring(1);
-                }
-            }
-            return path;
         }
     }
 }

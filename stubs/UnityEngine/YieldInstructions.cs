@@ -1,5 +1,5 @@
 // Stands in for Unity's coroutine yields: YieldInstruction, WaitForSeconds (simulated time),
-// WaitForEndOfFrame, Coroutine (the handle StartCoroutine returns) and CustomYieldInstruction.
+// WaitForEndOfFrame and Coroutine (the handle StartCoroutine returns).
 using System.Collections;
 
 namespace UnityEngine
@@ -33,23 +33,8 @@ namespace UnityEngine
         internal double wakeTime;
         internal int wakeFrame;
         internal Coroutine waitFor;
-        internal object waitObject;
 
         internal Coroutine()
-        {
-        }
-    }
-
-    // A yield that waits while keepWaiting is true (checked once a frame).
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current => null;
-
-        public bool MoveNext() => keepWaiting;
-
-        public virtual void Reset()
         {
         }
     }

@@ -1,9 +1,5 @@
-// Stands in for UnityEngine.Events: the UnityAction delegates.
+// Stands in for UnityEngine.Events: the UnityAction delegate.
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 }

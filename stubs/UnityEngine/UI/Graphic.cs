@@ -4,50 +4,15 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : Behaviour
     {
-        private Color _color = Color.white;
         private Material _material;
-        private RectTransform _ownRectTransform;
+        private RectTransform _rectTransform;
 
-        public virtual Color color
-        {
-            get => _color;
-            set => _color = value;
-        }
+        public Color color { get; set; } = Color.white;
 
         // Each graphic gets its own material on first use, so float settings stay with it.
-        public virtual Material material
-        {
-            get
-            {
-                if (_material == null)
-                {
-                    _material = new Material((Shader)null) { name = "Default UI Material" };
-                }
-                return _material;
-            }
-            set => _material = value;
-        }
+        public Material material => _material ??= new Material(null);
 
-        // The object's RectTransform; an object with a plain Transform gets one kept by this graphic.
-        public RectTransform rectTransform
-        {
-            get
-            {
-                RectTransform own = transform as RectTransform;
-                if (own != null)
-                {
-                    return own;
-                }
-                if (_ownRectTransform == null)
-                {
-                    _ownRectTransform = new RectTransform();
-                }
-                return _ownRectTransform;
-            }
-        }
-
-        public virtual void SetNativeSize()
-        {
-        }
+        // Objects have plain Transforms here, so each graphic keeps its own RectTransform.
+        public RectTransform rectTransform => _rectTransform ??= new RectTransform();
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine.UI
             set => _fillAmount = Mathf.Clamp01(value);
         }
 
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
             Sprite active = sprite;
             if (active == null)
@@ -22,9 +22,8 @@ namespace UnityEngine.UI
                 rectTransform.sizeDelta = EngineHost.BlankSpriteSize;
                 return;
             }
-            // Unity scales by the canvas reference of 100 pixels per unit over the sprite's own.
-            float scale = 100f / active.pixelsPerUnit;
-            rectTransform.sizeDelta = new Vector2(active.rect.width * scale, active.rect.height * scale);
+            // Sprites here have Unity's 100 pixels per unit, the canvas reference: no scaling.
+            rectTransform.sizeDelta = new Vector2(active.rect.width, active.rect.height);
         }
     }
 }

@@ -3,20 +3,13 @@ namespace UnityEngine.Video
 {
     public class VideoClip : Object
     {
-        private readonly double? _length;
-
-        // A blank clip: its length is EngineHost.ClipLength.
-        public VideoClip()
-        {
-        }
-
         // Host side: a clip with a name and a length in seconds.
         public VideoClip(string name, double length)
         {
             this.name = name;
-            _length = length;
+            this.length = length;
         }
 
-        public double length => _length ?? EngineHost.ClipLength;
+        public double length { get; }
     }
 }
