@@ -412,8 +412,9 @@ public class QnElement : QnBehaviour
 	}
 
 	/// <summary>
-	/// Tweens the local scale to (scale, scale) keeping z, then calls onComplete. Nothing is
-	/// destroyed: found HO items are scaled with the flag set and still fly to their HUD slot.
+	/// Tweens the local scale to (scale, scale) keeping z, then calls onComplete. The flag drops the
+	/// tween, not the object, once it is done (found HO items are scaled with it and still fly to
+	/// their HUD slot); this tween is always dropped when done.
 	/// </summary>
 	public void AnimateScale(float time, float scale, bool destroyOnComplete = false, Action onComplete = null)
 	{
