@@ -145,6 +145,10 @@ public static class GameHost
 		locationInfo.playButton.gameObject.AddComponent<QnEvent>();
 		EngineHost.FillPlaceholders(controller._hoScoreInfo._qnHoScoreInfo);
 		Child(hud, "magnet_hud").AddComponent<QnEvent>();
+		// A settings toggle's button changes its setting.
+		controller._musicToggle.gameObject.AddComponent<QnEvent>().PointerUpAction = controller.ToggleMusic;
+		controller._sfxToggle.gameObject.AddComponent<QnEvent>().PointerUpAction = controller.ToggleSFX;
+		controller._cellularDataToggle.gameObject.AddComponent<QnEvent>().PointerUpAction = controller.ToggleCellularData;
 		controller._hint.gameObject.AddComponent<QnElement>();
 		// Overlays of a round start hidden.
 		foreach (QnElement overlay in new[] { controller._scrambleTutorial, controller._hoPausedMenu, controller._hintMarker, controller._hint._hintGlow, controller._tutorialCircles, controller._tutorialArrow, controller._tutorialBox, controller._tutorialBoxLarge, controller._hoMagnetTutorial, controller.skipTutorialButton, controller._hoBarHolder })
@@ -152,6 +156,8 @@ public static class GameHost
 			overlay.Hide(0f, true);
 		}
 		controller._mainMenu = new GameObject[] { Child(hud, "main_menu_0") };
+		// The reward view the reward window and the shared-chapter reward show.
+		AddFilled<QnReward>(Child(hud, "reward"))._rewards = new Sprite[4];
 		controller._objectiveIcons = new Sprite[5];
 		controller._spendTypeImages = new Sprite[3];
 		controller._outOfHelpImages = new Sprite[2];

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A chapter ("case") marker on the main-menu map, element "case_NN". Its pointer events go to
-/// SceneMainMenu through its element's QnEvent.
+/// SceneMainMenu through its element's QnEvent, which a locked case keeps disabled.
 /// </summary>
 public class QnCase : MonoBehaviour
 {
@@ -32,11 +32,17 @@ public class QnCase : MonoBehaviour
 				caseIndex = index;
 			}
 		}
+		QnEvent events = GetComponent<QnEvent>();
+		if (currentState == CaseState.LOCKED && events != null)
+		{
+			events.Disable();
+		}
 	}
 
 	public void Unlock()
 	{
 		currentState = CaseState.UNLOCKED;
+		GetComponent<QnEvent>().Enable();
 		// The chapter's earned and available stars, e.g. "7/15".
 		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
 		string chapter = caseIndex.ToString("D2");

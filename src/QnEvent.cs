@@ -43,11 +43,6 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 		_completed = true;
 	}
 
-	public bool IsCompleted()
-	{
-		return _completed;
-	}
-
 	#region Hooks for derived events
 
 	public virtual void PointerUp(PointerEventData e)
@@ -123,8 +118,7 @@ public class QnEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 			return false;
 		}
 		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
-		// A tutorial step left set after the tutorial was skipped no longer blocks.
-		return globals.hoTutorialCompleted || string.IsNullOrEmpty(globals.tutorialEvent) || SameName(globals.tutorialEvent, gameObject.name);
+		return string.IsNullOrEmpty(globals.tutorialEvent) || SameName(globals.tutorialEvent, gameObject.name);
 	}
 
 	private void Dispatch(string pointerEvent)

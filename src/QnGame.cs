@@ -210,6 +210,7 @@ public class QnGame : TGlobalSingleton<QnGame>
 				hud.ShowNotifyDialog(GetLocalText("check_internet"), true, "Retry", delegate
 				{
 					hud.HideNotifyDialog();
+					hud.ResetLoadingBar();
 					TGlobalSingleton<QnGlobals>.Instance.assetLoadingInterrupted = false;
 					_switchRoutine = StartCoroutine(_SwitchScene(sceneName));
 				});
@@ -224,7 +225,7 @@ public class QnGame : TGlobalSingleton<QnGame>
 
 	/// <summary>
 	/// Restores the saved state of the scene being switched to; this comes after its Awake and
-	/// before its Start.
+	/// before its Start. A round or a minigame opens as its scene lays it out, every time.
 	/// </summary>
 	private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 	{
@@ -232,11 +233,15 @@ public class QnGame : TGlobalSingleton<QnGame>
 		{
 			return;
 		}
-		_saveManager.LoadCurrentScene();
+		TSceneCode script = QnScene.FindScript(scene.name);
+		if (script == null || (script.sceneType != TSceneCode.SceneType.HO && script.sceneType != TSceneCode.SceneType.MG))
+		{
+			_saveManager.LoadCurrentScene();
+		}
 		_isLoading = false;
 
 		// A scene script hides the loading screen itself (TSceneCode.LateUpdate); nothing else does.
-		if (QnScene.FindScript(scene.name) == null)
+		if (script == null)
 		{
 			Hud().HideLoading();
 		}

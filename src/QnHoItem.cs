@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// A hidden object of an HO scene. TSceneCode sets its state; tapping it while it is ACTIVE and
-/// findable sends "HoItemFound" with the item to the scene script.
+/// A hidden object of an HO scene. TSceneCode sets its state; tapping it, or moving the active
+/// magnet over it, while it is ACTIVE and findable sends "HoItemFound" with the item to the scene
+/// script.
 /// </summary>
 public class QnHoItem : MonoBehaviour, IPointerDownHandler
 {
@@ -51,12 +52,24 @@ public class QnHoItem : MonoBehaviour, IPointerDownHandler
 		TGlobalSingleton<QnGame>.Instance.CurrentSceneScript.SendMessage("HoItemFound", this);
 	}
 
+	/// <summary>
+	/// The active HUD magnet's collider finds the item as a tap would.
+	/// </summary>
+	private void OnTriggerEnter2D(Collider2D other)
+	{
+		QnHudController hud = TPlainSingleton<QnHudController>.Instance;
+		if (hud.magnetActive && other.gameObject == hud._magnetCollider.gameObject)
+		{
+			OnPointerDown(null);
+		}
+	}
+
 	private bool IsInputBlocked()
 	{
 		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
-		// A tutorial step lets only its own item be found (a skipped tutorial no longer blocks).
+		// A tutorial step lets only its own item be found.
 		return TGlobalSingleton<QnGame>.Instance.disabledInput
-			|| (!globals.hoTutorialCompleted && !string.IsNullOrEmpty(globals.tutorialEvent) && globals.tutorialEvent != name)
+			|| (!string.IsNullOrEmpty(globals.tutorialEvent) && globals.tutorialEvent != name)
 			|| TPlainSingleton<QnHudController>.Instance.IsHoPaused();
 	}
 }

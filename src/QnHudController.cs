@@ -644,7 +644,6 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		// leaving the last frame visible.
 		_videoPlayer.loopPointReached += _videoPlayer_loopPointReached;
 		SceneManager.sceneLoaded += SceneWasLoaded;
-		TGlobalSingleton<QnPurchasing>.Instance.PurchasedFullGame += UnlockedGame;
 		_facebookBtn.Hide(0f, true);
 		// Desktop players and buyers never see the buy button. The Facebook check below runs
 		// afterwards and can show it again.
@@ -1613,6 +1612,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		HideBlackBack();
 		// Settings are saved every time the menu closes.
 		TGlobalSingleton<QnGame>.Instance._saveManager.SaveGameGlobals();
+		TGlobalSingleton<QnGame>.Instance._saveManager.SaveAppGlobals();
 	}
 
 	public void ShowSupport()
@@ -2186,6 +2186,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 	public void StopTutorial()
 	{
 		TGlobalSingleton<QnGlobals>.Instance.hoTutorialCompleted = true;
+		TGlobalSingleton<QnGlobals>.Instance.tutorialEvent = "";
 		HideTutorialCircles();
 		HideScrambleTutorial();
 		HideMoveMagnetTutorial();

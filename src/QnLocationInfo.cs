@@ -37,7 +37,7 @@ public class QnLocationInfo : MonoBehaviour
 	public void SetInfo(string locationName, string energyCost, int starCount, int highscore, int nextStarScore)
 	{
 		_energyCost = int.Parse(energyCost);
-		locationNameText.text = locationName;
+		locationNameText.text = TGlobalSingleton<QnGame>.Instance.GetLocalText(locationName);
 		energyCostText.text = energyCost;
 		highscoreText.text = highscore.ToString();
 		nextStarScoreText.text = nextStarScore.ToString();

@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Magnet power-up time, parallel to QnHint's cooldown: once activated the magnet works for
-/// cooldown seconds, counted down in whole seconds in the HUD's countdown text; at the end the
-/// HUD deactivates the magnet. Pausing the round pauses the count.
+/// cooldown seconds, counted down in whole seconds in the HUD's countdown text, its collider
+/// going with it; at the end, or when stopped, the HUD deactivates the magnet. Pausing the round
+/// pauses the count.
 /// </summary>
 public class QnMagnet : MonoBehaviour
 {
@@ -52,7 +53,9 @@ public class QnMagnet : MonoBehaviour
 			cooldownRoutine = null;
 		}
 		_paused = _cooldown = false;
-		TPlainSingleton<QnHudController>.Instance.HideMagnetTime();
+		QnHudController hud = TPlainSingleton<QnHudController>.Instance;
+		hud.DeactivateMagnet();
+		hud.HideMagnetTime();
 	}
 
 	public bool IsOnCooldown()
@@ -70,6 +73,8 @@ public class QnMagnet : MonoBehaviour
 		while (secondsLeft > 0)
 		{
 			yield return null;
+			// The collider goes with the magnet; the items it touches find themselves (QnHoItem).
+			hud._magnetCollider.transform.position = hud._magnet._qnFingerFollow.transform.position;
 			if (_paused)
 			{
 				continue;
@@ -83,8 +88,6 @@ public class QnMagnet : MonoBehaviour
 			}
 		}
 		cooldownRoutine = null;
-		_paused = _cooldown = false;
-		hud.DeactivateMagnet();
-		hud.HideMagnetTime();
+		StopMagnetCooldown();
 	}
 }

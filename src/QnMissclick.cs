@@ -48,7 +48,7 @@ public class QnMissclick : MonoBehaviour, IPointerDownHandler
 		// No misses count during a tutorial step.
 		QnGlobals globals = TGlobalSingleton<QnGlobals>.Instance;
 		return TGlobalSingleton<QnGame>.Instance.disabledInput
-			|| (!globals.hoTutorialCompleted && !string.IsNullOrEmpty(globals.tutorialEvent))
+			|| !string.IsNullOrEmpty(globals.tutorialEvent)
 			|| TPlainSingleton<QnHudController>.Instance.IsHoPaused();
 	}
 }

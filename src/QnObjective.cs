@@ -41,11 +41,6 @@ public class QnObjective : MonoBehaviour
 		}
 	}
 
-	public Objective GetObjective()
-	{
-		return _objective;
-	}
-
 	public void SetObjective(Objective objective, Sprite thumbnail)
 	{
 		_objective = objective;

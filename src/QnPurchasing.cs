@@ -37,15 +37,7 @@ public class QnPurchasing : TGlobalSingleton<QnPurchasing>
 		Debug.Log("Full game purchased");
 		if (PurchasedFullGame != null)
 		{
-			// The purchase is already recorded; a failing listener must not undo the caller's flow.
-			try
-			{
-				PurchasedFullGame();
-			}
-			catch (Exception ex)
-			{
-				Debug.LogError("PurchasedFullGame listener failed: " + ex);
-			}
+			PurchasedFullGame();
 		}
 	}
 }

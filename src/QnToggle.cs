@@ -1,10 +1,12 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// On/off switch of the settings menu (music, sound effects, cellular data), shown by the
-/// element's animations 1 (on) and 2 (off).
+/// element's animations 1 (on) and 2 (off). A press flips it; the button's own action changes the
+/// setting.
 /// </summary>
-public class QnToggle : MonoBehaviour
+public class QnToggle : MonoBehaviour, IPointerUpHandler
 {
 	public bool activated = true;
 
@@ -24,6 +26,12 @@ public class QnToggle : MonoBehaviour
 	public void Deactivate()
 	{
 		activated = false;
+		ShowState();
+	}
+
+	public void OnPointerUp(PointerEventData eventData)
+	{
+		activated = !activated;
 		ShowState();
 	}
 

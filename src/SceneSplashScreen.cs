@@ -281,6 +281,7 @@ public class SceneSplashScreen : MonoBehaviour
 	private void OnTryAgainBtnPointerUp()
 	{
 		try_again_btn.Hide(0, true);
+		TPlainSingleton<QnHudController>.Instance.HideNotifyDialog();
 		StartCoroutine(InitGame(0.0f));
 	}
 	

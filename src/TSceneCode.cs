@@ -2001,8 +2001,8 @@ public class TSceneCode : QnBehaviour
 
 	private void FinishUnlockAnim()
 	{
-		StartCoroutine(OnActionComplete(TGlobalSingleton<QnGlobals>.Instance.pendingAction.id));
 		_locationToUnlock = null;
+		StartCoroutine(OnActionComplete(TGlobalSingleton<QnGlobals>.Instance.pendingAction.id));
 	}
 	
 	private static object _lock = new object();

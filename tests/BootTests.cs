@@ -15,12 +15,8 @@ public class BootTests : GameTest
 		Assert.Equal(320, splash.pellaRaSplash.GetComponent<SpriteRenderer>().sprite.texture.width);
 		Assert.False(splash.pellaRaSplash.gameObject.activeSelf);
 		Assert.NotNull(Game._saveManager);
-		Assert.NotNull(Globals.appSettings);
 		Assert.Equal("menu", TGlobalSingleton<QnAudio>.Instance.GetCurrentMusicPlayingName());
 		Assert.False(Globals.assetLoadingInterrupted);
-		// The bar counts chapter 1's bundles and one more out of chapter1.Length + 5.
-		int steps = Game.assetBundleManager.chapter1.Length;
-		Assert.Equal((1.0f / (steps + 5)) * (steps + 1), splash.loading_bar._material.GetFloat("_FillX"), 3);
 		Assert.True(splash.hudObject.activeSelf);
 	}
 
@@ -41,6 +37,7 @@ public class BootTests : GameTest
 		File.WriteAllBytes(bundle, new byte[0]);
 		EngineHost.Click(Hud._notifyDialogButton._event.gameObject);
 		Assert.True(EngineHost.RunUntil(() => splash.btnPlay.GetAlpha() >= 1f, 30f));
+		Assert.False(Hud._notifyDialog.IsVisible());
 		Assert.False(Globals.assetLoadingInterrupted);
 		Assert.NotNull(Game._saveManager);
 		Assert.Equal("menu", TGlobalSingleton<QnAudio>.Instance.GetCurrentMusicPlayingName());

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,16 @@ public class EconomyTests : GameTest
 		Assert.False(Hud._timerHolder.activeSelf);
 	}
 
+	// A string as QnBinaryWriter writes it, its length first.
+	static string Written(string text)
+	{
+		MemoryStream ms = new MemoryStream();
+		QnBinaryWriter w = new QnBinaryWriter(ms, "text");
+		w.WriteString(text);
+		w.Close();
+		return Encoding.Latin1.GetString(ms.ToArray());
+	}
+
 	// Saved with 20 of 30 energy and 50 s left on the countdown.
 	[Theory]
 	[InlineData(300, 23, true, "1:49")]
@@ -37,19 +48,25 @@ public class EconomyTests : GameTest
 	public void EnergyRegeneratesForTheTimeTheGameWasClosed(int secondsAgo, int energy, bool counting, string countdown)
 	{
 		Boot();
-		MemoryStream ms = new MemoryStream();
-		QnBinaryWriter w = new QnBinaryWriter(ms, "hud");
-		w.WriteInt(30);
-		w.WriteInt(30);
-		w.WriteInt(20);
-		w.WriteBool(true);
-		w.WriteInt(50);
-		w.WriteString(DateTime.UtcNow.AddSeconds(-secondsAgo).ToString());
-		w.WriteInt(0);
-		w.WriteInt(0);
-		w.Close();
+		Hud.MaxEnergy = Hud.Energy = 30;
+		Hud.SpendEnergy(10);
+		EngineHost.RunFor(70f, 0.5f);
+		// The HUD's own save, its save time moved back as if the game had been closed since.
+		string now;
+		byte[] save;
+		do
+		{
+			now = DateTime.UtcNow.ToString();
+			MemoryStream ms = new MemoryStream();
+			QnBinaryWriter w = new QnBinaryWriter(ms, "hud");
+			Hud.Serialize(QnSaveState.SAVEGAME_VERSION, w);
+			w.Close();
+			save = ms.ToArray();
+		}
+		while (now != DateTime.UtcNow.ToString());
+		string closed = Encoding.Latin1.GetString(save).Replace(Written(now), Written(DateTime.Parse(now).AddSeconds(-secondsAgo).ToString()));
 
-		Hud.Deserialize(QnSaveState.SAVEGAME_VERSION, new QnBinaryReader(new MemoryStream(ms.ToArray()), null));
+		Hud.Deserialize(QnSaveState.SAVEGAME_VERSION, new QnBinaryReader(new MemoryStream(Encoding.Latin1.GetBytes(closed)), null));
 		EngineHost.Frame();
 
 		Assert.Equal(energy, Hud.Energy);
@@ -100,12 +117,10 @@ public class EconomyTests : GameTest
 	public void RewardWindowAwardsARandomRewardAndQnRewardShowsItsText()
 	{
 		Boot();
-		QnReward view = Hud.GetComponentInChildren<QnReward>() ?? GameHost.AddFilled<QnReward>(GameHost.Child(Hud.gameObject, "reward"));
-		view._rewards ??= new Sprite[4];
+		QnReward view = TGlobalSingleton<QnReward>.Instance;
 		int[] before = { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
 		bool closed = false;
 
-		UnityEngine.Random.InitState(3);
 		Hud.ShowRewardWindow(() => closed = true);
 		string[] title = Hud._rewardWindowTitle._textMeshProUgui.text.Split(" +");
 		int type = (int)Enum.Parse<QnDailyReward.RewardType>(title[0]);

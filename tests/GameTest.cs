@@ -111,6 +111,14 @@ public abstract class GameTest : IDisposable
 	/// <summary>A blank image at Resources/path, in a copy of the game's Resources folder.</summary>
 	protected void AddImageResource(string path)
 	{
+		string image = Path.Combine(CopyResources(), path + ".png");
+		Directory.CreateDirectory(Path.GetDirectoryName(image));
+		File.WriteAllBytes(image, new byte[0]);
+	}
+
+	/// <summary>The game's Resources folder copied for this test, on first use.</summary>
+	protected string CopyResources()
+	{
 		string folder = Path.Combine(Root, "Resources");
 		if (EngineHost.ResourcesPath != folder)
 		{
@@ -122,9 +130,7 @@ public abstract class GameTest : IDisposable
 			}
 			EngineHost.ResourcesPath = folder;
 		}
-		string image = Path.Combine(folder, path + ".png");
-		Directory.CreateDirectory(Path.GetDirectoryName(image));
-		File.WriteAllBytes(image, new byte[0]);
+		return folder;
 	}
 
 	/// <summary>

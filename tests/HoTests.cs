@@ -8,11 +8,6 @@ public class HoTests : GameTest
 {
 	private const string HO = "01_01_front_of_the_house";
 
-	public HoTests()
-	{
-		UnityEngine.Random.InitState(2);
-	}
-
 	private static QnHoItem[] Active => UnityEngine.Object.FindObjectsOfType<QnHoItem>().Where(i => i.state == QnHoItem.HoItemState.ACTIVE).OrderBy(i => i.name).ToArray();
 
 	private static string Anim(QnElement element) => element.GetComponent<Animator>()?.currentStateName;
@@ -47,13 +42,14 @@ public class HoTests : GameTest
 	public void LocationPanelSpendsEnergyAndOpensTheRound()
 	{
 		RegisterHo(HO, typeof(SceneFrontOfTheHouse), 16);
+		File.AppendAllText(Path.Combine(CopyResources(), "Localization", "English.txt"), "\n" + HO + "=Front of the house\n");
 		QnLocation marker = TapLocation(HO);
 		Globals.SaveLocation(new QnGlobals.QnLocationInfo { name = HO, starCount = 2, highscore = 260000, score = 250000 });
 		EngineHost.Click(marker.gameObject);
 
 		QnLocationInfo panel = Hud._hoSearch._qnLocationInfo;
 		Assert.Equal("anim_01", Anim(Hud._hoSearch));
-		Assert.Equal(marker.GetActualLocationName(), panel.locationNameText.text);
+		Assert.Equal("Front of the house", panel.locationNameText.text);
 		Assert.Equal("10", panel.energyCostText.text);
 		Assert.Equal("260000", panel.highscoreText.text);
 		Assert.Equal("300000", panel.nextStarScoreText.text);
@@ -90,7 +86,7 @@ public class HoTests : GameTest
 		int slot = Array.FindIndex(Hud._hoItems, t => t.text == ":ho_" + first.name);
 		Find(first);
 		Assert.Equal(20000, Hud.HoScore());
-		Vector3 target = Camera.main.ScreenToWorldPoint(Hud._hoItems[slot].transform.position) + Vector3.up;
+		Vector3 target = Camera.main.ScreenToWorldPoint(Hud._hoItems[slot].transform.position) + new Vector3(0f, 1f, 0f);
 		Assert.True(Vector2.Distance(first.transform.position, target) < 0.6f, "flew to its slot");
 		Assert.Contains(Active, i => Hud._hoItems[slot].text == ":ho_" + i.name);
 		Assert.Equal(4, Active.Length);
@@ -126,6 +122,10 @@ public class HoTests : GameTest
 		Hud.ReplayHO();
 		Assert.True(EngineHost.RunUntil(() => ActiveScene == HO && Globals.selectedLocation.type == QnGlobals.HoType.SILOUETTE, 10f));
 		Assert.Equal("anim_02", Anim(Hud._hoScoreInfo));
+		// The second round opens as the scene lays it out and ends too.
+		EngineHost.RunFor(0.5f);
+		Assert.Equal(4, Active.Length);
+		Finish(10);
 	}
 
 	[Theory]
@@ -238,13 +238,14 @@ public class HoTests : GameTest
 		Find(Active[0]);
 		Assert.False(Hud._hoBarHolder.IsVisible());
 		Find(Active[0]);
-		Material bar = Hud._hoBar.GetComponent<UnityEngine.UI.Image>().material;
 		Assert.True(Hud._hoBarHolder.IsVisible());
-		float left = bar.GetFloat("_FillX");
-		Assert.InRange(left, 0.4f, 0.95f);
 		EngineHost.RunFor(3f);
 		Assert.False(Hud._hoBarHolder.IsVisible());
-		EngineHost.RunFor(20f);
+
+		QnHoItem under = Active[0];
+		Input.SetMousePosition(Camera.main.WorldToScreenPoint(under.transform.position));
+		Assert.True(EngineHost.RunUntil(() => under.state == QnHoItem.HoItemState.FOUND, 2f), "the magnet finds what it is moved over");
+		EngineHost.RunFor(17f);
 		Assert.False(Hud.magnetActive);
 		Assert.False(Hud._magnetCountdownText.gameObject.activeSelf);
 	}
@@ -253,7 +254,8 @@ public class HoTests : GameTest
 	public void PinchAndWheelZoomAroundThePointer()
 	{
 		RegisterHo(HO, typeof(SceneFrontOfTheHouse), 16);
-		EnterHo(HO);
+		EnterHo(HO, tutorial: true);
+		Hud.StopTutorial();
 		Transform scaler = GameObject.Find("scaler").transform;
 		QnHoItem pivot = Active[0];
 		QnHoItem other = Active[1];
@@ -351,6 +353,9 @@ public class HoTests : GameTest
 		Find(Active[0]);
 		Assert.False(Hud._tutorialBoxLarge.IsVisible());
 		Assert.False(Hud.IsHoPaused());
+		Input.SetKeyUp(KeyCode.Escape);
+		EngineHost.Frame();
+		Assert.True(Hud._hoPausedMenu.IsVisible());
 	}
 
 	[Fact]
@@ -388,6 +393,8 @@ public class HoTests : GameTest
 		EngineHost.Frame();
 		string portal = Hud._backPortal._destination;
 		Hud.ExitHO();
+		Assert.False(Hud.magnetActive);
+		Assert.False(Hud._magnetCollider.GetComponent<Collider2D>().enabled);
 		Assert.True(EngineHost.RunUntil(() => ActiveScene == portal, 10f));
 		Assert.Null(Globals.selectedLocation);
 	}

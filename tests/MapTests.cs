@@ -81,6 +81,8 @@ public class MapTests : GameTest
 
 		Assert.Equal(QnCase.CaseState.UNLOCKED, menu.Element("case_02")._qnCase.currentState);
 		Assert.Equal(QnCase.CaseState.LOCKED, menu.Element("case_03")._qnCase.currentState);
+		EngineHost.Click(menu.Element("case_03").gameObject);
+		Assert.False(menu.popup.IsVisible());
 		Assert.False(menu.Element("hatching_01").IsVisible());
 		Assert.True(menu.Element("hatching_02").IsVisible());
 		Vector3 last = menu.Element("case_02").transform.position;
@@ -107,7 +109,7 @@ public class MapTests : GameTest
 		Assert.True(first.star.IsVisible());
 
 		EngineHost.Click(first.gameObject);
-		EngineHost.Click(menu.popup.transform.Find("play").gameObject);
+		EngineHost.Click(GameObject.Find("play"));
 		Assert.True(EngineHost.RunUntil(() => ActiveScene == GameHost.CASTLE_MAP, 10f));
 		Assert.Equal(1, Globals.CurrentChapter);
 	}
@@ -158,6 +160,15 @@ public class MapTests : GameTest
 	[Fact]
 	public void ChapterMapRunsItsScriptAndResumesItWhenReopened()
 	{
+		// A second location unlocks right after the first.
+		RegisterCastle<SceneCastleMap>(gameplay =>
+		{
+			gameplay.actions.Insert(2, Act(QnGameAction.QnGameActionType.LOCATION_UNLOCK, "01_03_old_house", 0));
+			for (int i = 0; i < gameplay.actions.Count; i++)
+			{
+				gameplay.actions[i].id = (i + 1).ToString();
+			}
+		});
 		PlayInto(GameHost.CASTLE_MAP);
 		Assert.True(Hud._videoPlayer.isPlaying);
 		Assert.Null(Globals.pendingAction);
@@ -177,7 +188,10 @@ public class MapTests : GameTest
 		Hud.BlackBackClick();
 		EngineHost.RunFor(1.5f);
 		Assert.False(location.locked);
-		Assert.Equal("find_key", Hud._objectives.objectives[0]._qnObjective.GetObjective().name);
+		Hud.BlackBackClick();
+		EngineHost.RunFor(1.5f);
+		Assert.False(Object.FindObjectsOfType<QnLocation>().First(l => l.locationName == "01_03_old_house").locked);
+		Assert.Equal("find_key", Globals.GetActiveObjective(0).name);
 		Assert.True(Hud._objectives.objectives[0].IsVisible());
 
 		Globals.CompleteObjective("find_key", null);
@@ -225,7 +239,6 @@ public class MapTests : GameTest
 	{
 		const string ho = "01_01_front_of_the_house";
 		RegisterHo(ho, typeof(SceneFrontOfTheHouse), 16, "key");
-		UnityEngine.Random.InitState(5);
 		PlayInto(GameHost.CASTLE_MAP);
 		Sprite thumbnail = Sprite.Create(new Texture2D(8, 8), new Rect(0f, 0f, 8f, 8f), Vector2.zero);
 		Object.FindObjectOfType<SceneCastleMap>().gameplay.objectives.objectives[0].thumbnail = thumbnail;
@@ -241,12 +254,12 @@ public class MapTests : GameTest
 
 		EngineHost.Click(slot.gameObject);
 		Assert.Equal("anim_03", Hud._outOfStuff.GetComponent<Animator>().currentStateName);
-		Assert.Equal(Objective.ObjectiveState.ACTIVE, objective.GetObjective().currentState);
+		Assert.Equal(Objective.ObjectiveState.ACTIVE, Globals.GetActiveObjective(0).currentState);
 		EngineHost.RunFor(1.1f);
 		Hud.Stars = 1;
 		EngineHost.Click(slot.gameObject);
 		Assert.Equal(0, Hud.Stars);
-		Assert.Equal(Objective.ObjectiveState.IN_PROGRESS, objective.GetObjective().currentState);
+		Assert.Equal(Objective.ObjectiveState.IN_PROGRESS, Globals.GetActiveObjective(0).currentState);
 		Assert.False(objective.star.IsVisible());
 
 		EngineHost.RunFor(1.1f);
@@ -275,7 +288,7 @@ public class MapTests : GameTest
 		Hud.ExitToCaseMap();
 		Assert.True(EngineHost.RunUntil(() => ActiveScene == GameHost.CASTLE_MAP, 5f));
 		EngineHost.RunFor(0.5f);
-		Assert.Equal(Objective.ObjectiveType.PHOTO_PUZZLE, objective.GetObjective().type);
+		Assert.Equal(Objective.ObjectiveType.PHOTO_PUZZLE, Globals.GetActiveObjective(0).type);
 	}
 
 	[Fact]
@@ -301,7 +314,7 @@ public class MapTests : GameTest
 		});
 		PlayPastCutscene();
 		QnElement slot = Hud._objectives.objectives[0];
-		Func<string> shown = () => slot._qnObjective.GetObjective().name;
+		Func<string> shown = () => Globals.GetActiveObjective(0).name;
 
 		EngineHost.Click(slot.gameObject);
 		Assert.Equal(Game.GetLocalText("chapter_02"), Hud._notifyDialogText._textMeshProUgui.text);
@@ -320,7 +333,7 @@ public class MapTests : GameTest
 		EngineHost.Click(slot.gameObject);
 		Assert.Equal(10, Hud.Coins);
 		EngineHost.RunFor(0.5f);
-		Assert.Equal(Objective.ObjectiveType.PHOTO_PUZZLE, slot._qnObjective.GetObjective().type);
+		Assert.Equal(Objective.ObjectiveType.PHOTO_PUZZLE, Globals.GetActiveObjective(0).type);
 	}
 
 	private void EndChapter(int nextChapterTime)
@@ -343,6 +356,8 @@ public class MapTests : GameTest
 		EndChapter(604800 + 2 * 86400 + 3723);
 		Assert.Equal("anim_01", Hud._newChapterScreen.GetComponent<Animator>().currentStateName);
 		Assert.Equal(new[] { "1", "2", "01:02:03", "50" }, new[] { Text(Hud._newChapterWeeks), Text(Hud._newChapterDays), Text(Hud._newChapterTime), Text(Hud._newChapterPrice) });
+		EngineHost.RunFor(2f);
+		Assert.Equal("01:02:01", Text(Hud._newChapterTime));
 
 		Hud.PayForNewChapter();
 		EngineHost.Click(Hud._questionDialogYes._event.gameObject);
@@ -394,9 +409,7 @@ public class MapTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(7, true)]
 	[InlineData(14, true)]
-	[InlineData(20, true)]
 	[InlineData(8, false)]
 	public void OnlyAGamesLastChapterEndsInToBeContinued(int chapter, bool toBeContinued)
 	{

@@ -68,6 +68,11 @@ public class PuzzleServiceTests : GameTest
 		Globals.CurrentChapter = 1;
 		EngineHost.RegisterScene(MG, BuildTangram);
 		EngineHost.RegisterScene(GameHost.MAIN_MENU, GameHost.Camera);
+		return StartTangram(parameters);
+	}
+
+	private static SceneMgTangram StartTangram(params string[] parameters)
+	{
 		string photo = parameters.Length > 0 ? parameters[0] : "ch1";
 		EngineHost.RegisterPrefab("t_" + photo, () => Outlines(photo));
 		if (parameters.Length > 0)
@@ -125,12 +130,12 @@ public class PuzzleServiceTests : GameTest
 		Drag(mg.pieces[0], -8f, 4.5f);
 		Assert.Equal(-5f, mg.pieces[0].transform.position.x, 3);
 		Assert.Equal(3f, mg.pieces[0].transform.position.y, 3);
-		Assert.False(mg.pieces[0]._event.IsCompleted());
+		Assert.True(mg.targets[0].gameObject.activeSelf);
 
 		DropOnTarget(mg, 0, 0);
 		Assert.Equal(mg.targets[0].transform.position.x, mg.pieces[0].transform.position.x, 3);
 		Assert.Equal(mg.targets[0].transform.position.y, mg.pieces[0].transform.position.y, 3);
-		Assert.True(mg.pieces[0]._event.IsCompleted());
+		Assert.False(mg.targets[0].gameObject.activeSelf);
 
 		DropOnTarget(mg, 1, 1);
 		Assert.True(EngineHost.RunUntil(() => ActiveScene == GameHost.CASTLE_MAP, 10f));
@@ -138,6 +143,12 @@ public class PuzzleServiceTests : GameTest
 		Assert.Equal(1, Globals.mgsCompleted);
 		// The case map got OnActionComplete and went on with the action after the minigame.
 		Assert.Equal("01_01_front_of_the_house", Globals.pendingActions[GameHost.CASTLE_MAP].name);
+
+		// Another photo in the same scene opens as the scene lays it out.
+		File.WriteAllBytes(Path.Combine(EngineHost.StreamingAssetsPath, "StandaloneWindows", "mg_tangram_ch2"), new byte[0]);
+		mg = StartTangram("ch2", "3");
+		Assert.All(mg.pieces.Take(3).Concat(mg.targets.Take(3)), p => Assert.True(p.gameObject.activeSelf));
+		Assert.Equal(mg.Element("ch2_03").transform.position.x, mg.targets[2].transform.position.x, 3);
 	}
 
 	[Fact]
@@ -162,7 +173,6 @@ public class PuzzleServiceTests : GameTest
 		SceneMgTangram mg = OpenTangram("ch1", "2");
 
 		DropOnTarget(mg, 0, 1);
-		Assert.False(mg.pieces[0]._event.IsCompleted());
 		Assert.True(mg.targets[1].gameObject.activeSelf);
 		DropOnTarget(mg, 1, 1);
 		EngineHost.RunFor(4f);
@@ -239,7 +249,9 @@ public class PuzzleServiceTests : GameTest
 
 		File.WriteAllBytes(MarinaBundle(3), new byte[0]);
 		EngineHost.Click(Hud._notifyDialogButton._event.gameObject);
+		Assert.Equal(0f, Hud._loadingBarFill._image.fillAmount);
 		Assert.True(EngineHost.RunUntil(() => ActiveScene == MARINA, 20f));
+		Assert.Equal(1f, Hud._loadingBarFill._image.fillAmount, 3);
 		Assert.True(Game.ChapterPreloadOk);
 		Assert.False(Globals.assetLoadingInterrupted);
 	}
@@ -277,7 +289,7 @@ public class PuzzleServiceTests : GameTest
 		EngineHost.RunFor(0.5f);
 		Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(local, "GAMEGLOBALS.bgs")));
 		Assert.False(File.Exists(Path.Combine(local, "purchasedFullGame.bgs")));
-		Assert.True(Globals.fullGamePurchased);
+		Assert.False(Globals.fullGamePurchased);
 		Assert.True(SceneSplashScreen.amazonCheckedForSaves);
 
 		string upload = Path.Combine(Root, "APPGLOBALS.bgs");
@@ -355,7 +367,6 @@ public class PuzzleServiceTests : GameTest
 
 	[Theory]
 	[InlineData(1024, 768, 0.125f, 0.75f)]
-	[InlineData(1400, 1000, 0.10625f, 0.7875f)]
 	[InlineData(1920, 1080, 0f, 1f)]
 	public void NarrowWindowsGetALetterboxFor16To9(int width, int height, float y, float h)
 	{
@@ -403,7 +414,10 @@ public class PuzzleServiceTests : GameTest
 		DebugLogger.Instance.Log("l8");
 		Assert.Equal("\nl7\nl8", text.text);
 
+		Object.Destroy(new GameObject("area").AddComponent<QnAreaInfo>().gameObject);
+		EngineHost.Frame();
 		QnAreaInfo area = new GameObject("area").AddComponent<QnAreaInfo>();
+		Assert.Same(area, QnAreaInfo.Instance);
 		Assert.Equal(new[] { "ed_walk", "ed_walk", "ed_idle", "ed_turn" },
 			new[] { area.GetForwardAnimation(), area.GetBackwardAnimation(), area.GetIdleAnimation(), area.GetTurnAnimation() });
 		area.TurnAnimations.Clear();

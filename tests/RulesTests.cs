@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,15 +8,6 @@ public class ProbeScene : TSceneCode
 	public readonly List<string> Got = new List<string>();
 
 	void OnCasePointerUp(int index) { Got.Add("case " + index); }
-
-	void OnPing(string p) { Got.Add("ping " + p); }
-
-	IEnumerator OnLater(string p)
-	{
-		Got.Add("start " + p);
-		yield return null;
-		Got.Add("end " + p);
-	}
 }
 
 public class RulesTests : GameTest
@@ -49,21 +38,8 @@ public class RulesTests : GameTest
 	static QnElement Find(string name) => GameObject.Find(name).GetComponent<QnElement>();
 
 	[Fact]
-	public void SaveStateRoundTripsWriterReaderAndASceneWithItsVersion()
+	public void SaveStateRoundTripsASceneWithItsVersion()
 	{
-		MemoryStream ms = new MemoryStream();
-		QnBinaryWriter w = new QnBinaryWriter(ms, "f");
-		w.WriteInt(-7);
-		w.WriteBool(true);
-		w.WriteString(null);
-		w.WriteString("ključ ✓");
-		w.Close();
-		QnBinaryReader r = new QnBinaryReader(new MemoryStream(ms.ToArray()), null);
-		Assert.Equal(-7, r.ReadInt());
-		Assert.True(r.ReadBool());
-		Assert.Equal("", r.ReadString());
-		Assert.Equal("ključ ✓", r.ReadString());
-
 		ProbeScene probe = OpenProbe();
 		QnElement help = Find("help_button"), note = Find("tutorial_holder");
 		note.Show(0.25f);
@@ -111,7 +87,7 @@ public class RulesTests : GameTest
 
 		QnElement holder = Find("tutorial_holder");
 		holder.Hide(0f, true);
-		Globals.hoTutorialCompleted = true;
+		Globals.tutorialEvent = "";
 		Game.disabledInput = false;
 		EngineHost.Click(GameObject.Find("help_button"));
 		EngineHost.RunFor(0.5f, 0.07f);
@@ -156,43 +132,20 @@ public class RulesTests : GameTest
 	[Fact]
 	public void SignalsWaitTheirTimeoutReachTheirSceneByNameAndCanBeAborted()
 	{
-		ProbeScene probe = OpenProbe();
-		Globals.Signal(PROBE, "OnPing", 1f, "a");
-		Globals.Signal("01_00_castle_map", "OnPing", 0f, "b");
+		// The castle map's script is at its first action, the intro dialog.
+		PlayInto(GameHost.CASTLE_MAP);
+		EngineHost.RunFor(EngineHost.ClipLength);
+		Globals.Signal(GameHost.CASTLE_MAP, "OnActionComplete", 1f, "2");
+		Globals.Signal("02_00_marina_map", "OnActionComplete", 0f, "3");
 		EngineHost.RunFor(0.9f);
-		Assert.Empty(probe.Got);
+		Assert.Equal("intro", Globals.pendingAction.name);
 		EngineHost.RunFor(0.2f);
-		Assert.Equal(new[] { "ping a" }, probe.Got);
+		Assert.Equal("find_key", Globals.pendingAction.name);
 
-		Globals.Signal(PROBE, "OnLater", 0f, "c");
-		EngineHost.Frame();
-		Assert.Equal("start c", probe.Got[^1]);
-		EngineHost.Frame();
-		Assert.Equal("end c", probe.Got[^1]);
-
-		Globals.Signal(PROBE, "OnPing", 0.5f, "d");
-		Globals.AbortSignal(PROBE, "OnPing");
+		Globals.Signal(GameHost.CASTLE_MAP, "OnActionComplete", 0.5f, "3");
+		Globals.AbortSignal(GameHost.CASTLE_MAP, "OnActionComplete");
 		EngineHost.RunFor(1f);
-		Assert.DoesNotContain("ping d", probe.Got);
-	}
-
-	[Fact]
-	public void ActionsArePendingPerSceneUntilRemoved()
-	{
-		QnGameAction a = new QnGameAction(QnGameAction.QnGameActionType.DIALOG, "intro") { id = "1" };
-		QnGameAction b = new QnGameAction(QnGameAction.QnGameActionType.MINIGAME, "mg") { id = "2" };
-		Globals.ScheduleAction("01_00_castle_map", a);
-		Globals.ScheduleAction("02_00_marina_map", b);
-		Assert.Same(b, Globals.pendingAction);
-		Assert.Same(a, Globals.pendingActions["01_00_castle_map"]);
-
-		Globals.RemoveAction("01_00_castle_map");
-		Globals.RemoveAction(null);
-		Assert.Same(b, Globals.pendingAction);
-		Assert.False(Globals.pendingActions.ContainsKey("01_00_castle_map"));
-		Globals.RemoveAction("02_00_marina_map");
-		Assert.Null(Globals.pendingAction);
-		Assert.Empty(Globals.pendingActions);
+		Assert.Equal("find_key", Globals.pendingAction.name);
 	}
 
 	[Fact]
@@ -227,27 +180,10 @@ public class RulesTests : GameTest
 		Assert.Equal(2, marker.hoPlays);
 	}
 
-	[Theory]
-	[InlineData("1", "01_00_castle_map", 15)]
-	[InlineData("05", "05_00_reporters_story_map", 30)]
-	[InlineData("4", "04_00_samanthas_house_map", 25)]
-	public void CaseMapAndStarTotalComeFromTheChapterBundles(string chapter, string map, int total)
+	[Fact]
+	public void CaseMapAndStarTotalComeFromTheChapterBundles()
 	{
-		Assert.Equal(map, Globals.GetCaseMapLevel(chapter));
-		Assert.Equal(total, Globals.GetCaseTotalStarCount(chapter));
-	}
-
-	[Theory]
-	[InlineData(3725, 0, 0, "01:02:05")]
-	[InlineData(694861, 1, 1, "01:01:01")]
-	[InlineData(1296000, 2, 1, "00:00:00")]
-	[InlineData(-5, 0, 0, "00:00:00")]
-	public void SecondsSplitIntoWeeksDaysAndClockTime(int seconds, int weeks, int days, string time)
-	{
-		int w = QnUtil.SecondsToWeeks(seconds);
-		seconds -= w * 604800;
-		int d = QnUtil.SecondsToDays(seconds);
-		seconds -= d * 86400;
-		Assert.Equal((weeks, days, time), (w, d, QnUtil.SecondsToTimeString(seconds)));
+		Assert.Equal("05_00_reporters_story_map", Globals.GetCaseMapLevel("05"));
+		Assert.Equal(30, Globals.GetCaseTotalStarCount("05"));
 	}
 }

@@ -66,9 +66,11 @@ public class SaveSettingsTests : GameTest
 		PlayInto(GameHost.CASTLE_MAP);
 		EngineHost.RunFor(EngineHost.ClipLength);
 		Hud.ShowSettings();
-		Hud.ToggleMusic();
-		Hud.ToggleSFX();
-		Hud.ToggleCellularData();
+		foreach (QnToggle toggle in new[] { Hud._musicToggle, Hud._sfxToggle, Hud._cellularDataToggle })
+		{
+			EngineHost.Click(toggle.gameObject);
+			Assert.False(toggle.activated);
+		}
 		Hud.HideSettings();
 		Assert.Equal(0f, Music.volume);
 		Assert.Equal(0, PlayerPrefs.GetInt("MusicOn"));
@@ -87,12 +89,24 @@ public class SaveSettingsTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => ActiveScene == GameHost.SPLASH && Object.FindObjectOfType<SceneSplashScreen>() != null, 10f));
 
 		Restart();
-		Boot();
+		SceneSplashScreen splash = Boot();
 		Assert.False(Globals.appSettings.musicEnabled);
 		Assert.False(Globals.appSettings.soundEnabled);
 		Assert.False(Globals.appSettings.dataEnabled);
 		Assert.False(Hud._musicToggle.activated);
 		Assert.Equal(0f, Music.volume);
+
+		// Closing the settings saves them, also after the language change wrote them.
+		EngineHost.Click(splash.btnPlay.gameObject);
+		EngineHost.RunFor(1f);
+		Hud.ShowSettings();
+		EngineHost.Click(Hud._musicToggle.gameObject);
+		EngineHost.Click(Hud._cellularDataToggle.gameObject);
+		Hud.HideSettings();
+		Restart();
+		Boot();
+		Assert.True(Globals.appSettings.musicEnabled);
+		Assert.True(Globals.appSettings.dataEnabled);
 	}
 
 	[Fact]
@@ -111,7 +125,8 @@ public class SaveSettingsTests : GameTest
 		Globals.ScheduleAction("03_00_hospital_map", action);
 		Globals.SaveLocation(new QnGlobals.QnLocationInfo { name = "03_01_bank", hoPlays = 3, starCount = 2, highscore = 250000 });
 		Globals.UnlockLocation("03_01_bank");
-		Globals.fullGamePurchased = true;
+		Store.FullGameStore.AnswerPaidForTest();
+		QnPurchasing.Instance.BuyFullGame();
 		Globals.SetNewChapterCountdown(3600, 50);
 		Globals.appSettings.language = "English";
 		Globals.appSettings.soundEnabled = false;

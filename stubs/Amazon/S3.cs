@@ -1,5 +1,8 @@
 // Stands in for the AWS SDK for Unity: Amazon.S3. The service is a folder of this machine
 // (AmazonS3Client.ServiceFolder): one subfolder a bucket, keys are '/'-separated relative paths in it.
+// A full-game purchase record (a key ending in purchasedFullGame.bgs) is the store's answer, and the
+// store always refuses: for this stand-in that record never exists. A get of it answers as for a
+// missing key and a listing leaves it out, even when such a file lies in the folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +44,8 @@ namespace Amazon.S3
     // dispatcher (a later frame, main thread), or at once when none is attached.
     public class AmazonS3Client : IAmazonS3
     {
+        private const string PurchaseRecord = "purchasedFullGame.bgs";
+
         private static string serviceFolder;
 
         // Credentials and region are accepted and ignored.
@@ -96,7 +101,7 @@ namespace Amazon.S3
             Answer(request, callback, () =>
             {
                 var file = KeyPath(BucketPath(bucketName), key);
-                if (!File.Exists(file))
+                if (!File.Exists(file) || IsPurchaseRecord(key))
                 {
                     throw new AmazonS3Exception("The specified key does not exist.");
                 }
@@ -114,7 +119,7 @@ namespace Amazon.S3
                 foreach (var file in Directory.GetFiles(bucket, "*", SearchOption.AllDirectories))
                 {
                     var key = Path.GetRelativePath(bucket, file).Replace(Path.DirectorySeparatorChar, '/');
-                    if (key.StartsWith(prefix, StringComparison.Ordinal))
+                    if (key.StartsWith(prefix, StringComparison.Ordinal) && !IsPurchaseRecord(key))
                     {
                         response.S3Objects.Add(new S3Object { Key = key });
                     }
@@ -192,6 +197,11 @@ namespace Amazon.S3
                 throw new AmazonS3Exception("The specified bucket does not exist.");
             }
             return path;
+        }
+
+        private static bool IsPurchaseRecord(string key)
+        {
+            return key == PurchaseRecord || key.EndsWith("/" + PurchaseRecord, StringComparison.Ordinal);
         }
 
         // The file for a key: keys are '/'-separated paths in the bucket folder.

@@ -22,11 +22,6 @@ namespace UnityEngine
             return LoadAsset(name, typeof(T)) as T;
         }
 
-        public Object LoadAsset(string name)
-        {
-            return LoadAsset(name, typeof(GameObject));
-        }
-
         // Only GameObject assets exist; anything else, an unknown name or an unloaded bundle gives null.
         public Object LoadAsset(string name, Type type)
         {

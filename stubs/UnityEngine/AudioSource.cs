@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         private AudioClip _clip;
         private bool _playing;
-        private bool _paused;
 
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
@@ -27,7 +26,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isPlaying => _playing && !_paused;
+        public bool isPlaying => _playing;
 
         public void Play()
         {
@@ -37,21 +36,11 @@ namespace UnityEngine
                 return;
             }
             _playing = true;
-            _paused = false;
         }
 
         public void Stop()
         {
             _playing = false;
-            _paused = false;
-        }
-
-        public void Pause()
-        {
-            if (_playing)
-            {
-                _paused = true;
-            }
         }
     }
 }

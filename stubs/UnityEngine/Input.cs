@@ -38,7 +38,6 @@ namespace UnityEngine
         private static Vector3 _mousePosition;
         private static Touch[] _touches = new Touch[0];
         private static HashSet<int> _buttonsDown = new HashSet<int>(), _pendingButtonsDown = new HashSet<int>();
-        private static HashSet<int> _buttonsUp = new HashSet<int>(), _pendingButtonsUp = new HashSet<int>();
         private static HashSet<KeyCode> _keysUp = new HashSet<KeyCode>(), _pendingKeysUp = new HashSet<KeyCode>();
         private static Vector2 _scroll;
         private static Vector2 _pendingScroll;
@@ -50,7 +49,8 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => _touches[index];
 
         public static bool GetMouseButtonDown(int button) => _buttonsDown.Contains(button);
-        public static bool GetMouseButtonUp(int button) => _buttonsUp.Contains(button);
+        // No host releases a button.
+        public static bool GetMouseButtonUp(int button) => false;
 
         public static bool GetKeyUp(KeyCode key) => _keysUp.Contains(key);
 
@@ -59,9 +59,6 @@ namespace UnityEngine
 
         // Pressed during the next frame.
         public static void SetMouseButtonDown(int button) => _pendingButtonsDown.Add(button);
-
-        // Released during the next frame.
-        public static void SetMouseButtonUp(int button) => _pendingButtonsUp.Add(button);
 
         public static void SetKeyUp(KeyCode key) => _pendingKeysUp.Add(key);
 
@@ -73,7 +70,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             Swap(ref _buttonsDown, ref _pendingButtonsDown);
-            Swap(ref _buttonsUp, ref _pendingButtonsUp);
             Swap(ref _keysUp, ref _pendingKeysUp);
             _scroll = _pendingScroll;
             _pendingScroll = Vector2.zero;
@@ -83,7 +79,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             _buttonsDown.Clear();
-            _buttonsUp.Clear();
             _keysUp.Clear();
             _scroll = Vector2.zero;
         }
@@ -92,7 +87,6 @@ namespace UnityEngine
         {
             EndFrame();
             _pendingButtonsDown.Clear();
-            _pendingButtonsUp.Clear();
             _pendingKeysUp.Clear();
             _pendingScroll = Vector2.zero;
             _mousePosition = Vector3.zero;

@@ -80,19 +80,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        // The direct child of that name, inactive ones included.
-        public Transform Find(string n)
-        {
-            foreach (Transform child in children)
-            {
-                if (child.name == n)
-                {
-                    return child;
-                }
-            }
-            return null;
-        }
-
         private bool IsChildOf(Transform other)
         {
             for (Transform t = this; t != null; t = t.parentTransform)

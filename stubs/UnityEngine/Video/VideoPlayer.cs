@@ -65,11 +65,6 @@ namespace UnityEngine.Video
             }
         }
 
-        public void Stop()
-        {
-            ResetPlayback();
-        }
-
         // Audio is not played: the routing is accepted and ignored.
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source)
         {
