@@ -31,12 +31,12 @@ public class EconomyTests : GameTest
 		Assert.False(Hud._timerHolder.activeSelf);
 	}
 
-	// A string as QnBinaryWriter writes it, its length first.
-	static string Written(string text)
+	// What QnBinaryWriter writes, one char a byte.
+	static string Written(Action<QnBinaryWriter> write)
 	{
 		MemoryStream ms = new MemoryStream();
-		QnBinaryWriter w = new QnBinaryWriter(ms, "text");
-		w.WriteString(text);
+		QnBinaryWriter w = new QnBinaryWriter(ms, "save");
+		write(w);
 		w.Close();
 		return Encoding.Latin1.GetString(ms.ToArray());
 	}
@@ -52,19 +52,15 @@ public class EconomyTests : GameTest
 		Hud.SpendEnergy(10);
 		EngineHost.RunFor(70f, 0.5f);
 		// The HUD's own save, its save time moved back as if the game had been closed since.
-		string now;
-		byte[] save;
+		string now, save;
 		do
 		{
 			now = DateTime.UtcNow.ToString();
-			MemoryStream ms = new MemoryStream();
-			QnBinaryWriter w = new QnBinaryWriter(ms, "hud");
-			Hud.Serialize(QnSaveState.SAVEGAME_VERSION, w);
-			w.Close();
-			save = ms.ToArray();
+			save = Written(w => Hud.Serialize(QnSaveState.SAVEGAME_VERSION, w));
 		}
 		while (now != DateTime.UtcNow.ToString());
-		string closed = Encoding.Latin1.GetString(save).Replace(Written(now), Written(DateTime.Parse(now).AddSeconds(-secondsAgo).ToString()));
+		string earlier = DateTime.Parse(now).AddSeconds(-secondsAgo).ToString();
+		string closed = save.Replace(Written(w => w.WriteString(now)), Written(w => w.WriteString(earlier)));
 
 		Hud.Deserialize(QnSaveState.SAVEGAME_VERSION, new QnBinaryReader(new MemoryStream(Encoding.Latin1.GetBytes(closed)), null));
 		EngineHost.Frame();
