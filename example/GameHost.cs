@@ -156,8 +156,8 @@ public static class GameHost
 			overlay.Hide(0f, true);
 		}
 		controller._mainMenu = new GameObject[] { Child(hud, "main_menu_0") };
-		// The reward view the reward window and the shared-chapter reward show.
-		AddFilled<QnReward>(Child(hud, "reward"))._rewards = new Sprite[4];
+		// The one reward view: the daily reward dialog holds it; the reward window and the shared-chapter reward show it too.
+		AddFilled<QnReward>(Child(controller._dailyReward.gameObject, "reward"))._rewards = new Sprite[4];
 		controller._objectiveIcons = new Sprite[5];
 		controller._spendTypeImages = new Sprite[3];
 		controller._outOfHelpImages = new Sprite[2];

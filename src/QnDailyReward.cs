@@ -55,17 +55,7 @@ public class QnDailyReward : MonoBehaviour
 		Award(type, amount);
 
 		QnReward view = TPlainSingleton<QnHudController>.Instance._dailyReward.GetComponentInChildren<QnReward>(true);
-		if (view != null)
-		{
-			if (view._rewards != null && (int)type < view._rewards.Length)
-			{
-				view.SetRewardItem(type, amount);
-			}
-			else
-			{
-				view.SetText(type, amount.ToString());
-			}
-		}
+		view.SetRewardItem(type, amount);
 		TGlobalSingleton<QnGlobals>.Instance.ShowDailyReward = false;
 	}
 }

@@ -133,5 +133,14 @@ public class EconomyTests : GameTest
 		Hud.OnSharedChapter();
 		Assert.Equal(after[0] + 30, Hud.Energy);
 		Assert.Equal("+30 Energy", view._rewardText._textMeshProUgui.text);
+
+		// The daily reward dialog shows the one counter that went up, on the same view.
+		string[] names = { "Energy", "Hint", "Magnet", "Coins" };
+		before = new[] { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
+		Hud.ShowDailyReward();
+		after = new[] { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
+		int raised = Assert.Single(new[] { 0, 1, 2, 3 }, i => after[i] != before[i]);
+		Assert.Equal("+" + (after[raised] - before[raised]) + " " + names[raised], view._rewardText._textMeshProUgui.text);
+		Assert.Same(view, Hud._dailyReward.GetComponentInChildren<QnReward>(true));
 	}
 }
