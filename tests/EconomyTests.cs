@@ -7,6 +7,7 @@ using Xunit;
 public class EconomyTests : GameTest
 {
 	static string Anim(QnElement e) => e.GetComponent<Animator>().currentStateName;
+	static int[] Counters() => new[] { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
 
 	[Fact]
 	public void EnergyRegeneratesOnePointEvery120Seconds()
@@ -114,13 +115,13 @@ public class EconomyTests : GameTest
 	{
 		Boot();
 		QnReward view = TGlobalSingleton<QnReward>.Instance;
-		int[] before = { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
+		int[] before = Counters();
 		bool closed = false;
 
 		Hud.ShowRewardWindow(() => closed = true);
 		string[] title = Hud._rewardWindowTitle._textMeshProUgui.text.Split(" +");
 		int type = (int)Enum.Parse<QnDailyReward.RewardType>(title[0]);
-		int[] after = { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
+		int[] after = Counters();
 		for (int i = 0; i < 4; i++)
 		{
 			Assert.Equal(before[i] + (i == type ? int.Parse(title[1]) : 0), after[i]);
@@ -136,9 +137,9 @@ public class EconomyTests : GameTest
 
 		// The daily reward dialog shows the one counter that went up, on the same view.
 		string[] names = { "Energy", "Hint", "Magnet", "Coins" };
-		before = new[] { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
+		before = Counters();
 		Hud.ShowDailyReward();
-		after = new[] { Hud.Energy, Hud.Hint, Hud.Magnet, Hud.Coins };
+		after = Counters();
 		int raised = Assert.Single(new[] { 0, 1, 2, 3 }, i => after[i] != before[i]);
 		Assert.Equal("+" + (after[raised] - before[raised]) + " " + names[raised], view._rewardText._textMeshProUgui.text);
 		Assert.Same(view, Hud._dailyReward.GetComponentInChildren<QnReward>(true));
