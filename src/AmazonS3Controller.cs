@@ -72,7 +72,7 @@ public class AmazonS3Controller : TGlobalSingleton<AmazonS3Controller>
         var request = new ListObjectsRequest
         {
             BucketName = bucketName,
-            Prefix = "FacebookSaves/" + whichGame + "/" + QnGame.Instance._saveManager.profileName
+            Prefix = "FacebookSaves/" + whichGame + "/" + QnGame.Instance._saveManager.profileName + "/"
         };
 
 
@@ -91,7 +91,7 @@ public class AmazonS3Controller : TGlobalSingleton<AmazonS3Controller>
                     s3Client.GetObjectAsync(bucketName, "FacebookSaves/" + whichGame + "/" + QnGame.Instance._saveManager.profileName + "/" + fileName, (responseObj) =>
                     {
                         var response = responseObj.Response;
-                        if (response.ResponseStream != null)      // if Amazon has the save file continue
+                        if (responseObj.Exception == null && response.ResponseStream != null)      // if Amazon has the save file continue
                         {
                             if (fileName == "purchasedFullGame.bgs")
                             {
@@ -117,6 +117,7 @@ public class AmazonS3Controller : TGlobalSingleton<AmazonS3Controller>
                             saveFilePath.Append("/");
                             saveFilePath.Append(fileName);
 
+                            using (response.ResponseStream)
                             using (var fileStream = File.Create(saveFilePath.ToString()))
                             {
                                 Debug.Log("Adding save file to: " + saveFilePath.ToString());
@@ -193,7 +194,7 @@ public class AmazonS3Controller : TGlobalSingleton<AmazonS3Controller>
         var request = new ListObjectsRequest
         {
             BucketName = bucketName,
-            Prefix = "FacebookSaves/" + whichGame + "/" + QnGame.Instance._saveManager.profileName
+            Prefix = "FacebookSaves/" + whichGame + "/" + QnGame.Instance._saveManager.profileName + "/"
         };
 
         s3Client.ListObjectsAsync(request, (responseObject) =>
@@ -226,7 +227,7 @@ public class AmazonS3Controller : TGlobalSingleton<AmazonS3Controller>
                         else
                         {
                             Debug.Log("Exception: " + response.Exception.Message);
-                            Debug.Log(response.Response.ToString());
+                            Debug.Log(response.Response);
                         }
                     });
                 });
@@ -265,6 +266,7 @@ public class AmazonS3Controller : TGlobalSingleton<AmazonS3Controller>
             if (responseObject.Exception == null && response.ResponseStream != null)
             {
                 pictureExists = true;
+                response.ResponseStream.Dispose();
             }
             else
             {
@@ -286,7 +288,7 @@ public class AmazonS3Controller : TGlobalSingleton<AmazonS3Controller>
             yield return new WaitForSeconds(1f / 100);
         }
         Texture2D tex = null;
-        WWW www = new WWW(path);
+        WWW www = pictureExists ? new WWW(path) : null;
         if (pictureExists)
         {
             while (!www.isDone)
@@ -295,6 +297,7 @@ public class AmazonS3Controller : TGlobalSingleton<AmazonS3Controller>
             }
             tex = new Texture2D(1, 1);
             www.LoadImageIntoTexture(tex);
+            www.Dispose();
         }
         callback.Invoke(tex);
     }

@@ -140,7 +140,7 @@
 					float timeout = 0;
 					float oldProgress = 0;
 				
-					while (!www.isDone || www.progress != oldProgress && timeout <= TIMEOUT)
+					while ((!www.isDone || www.progress != oldProgress) && timeout <= TIMEOUT)
 					{
 						timeout += WAIT;
 					
@@ -195,8 +195,8 @@
 			}
 			else if (Application.platform == RuntimePlatform.WindowsPlayer)
 			{
-				fullPath = "file:///" + Application.persistentDataPath
-					+ "/StreamingAssets/StandaloneWindows/" + bundleName;
+				fullPath = "file:///" + Application.streamingAssetsPath
+					+ "/StandaloneWindows/" + bundleName;
 			}
 			else if (Application.platform == RuntimePlatform.OSXPlayer)
 			{
@@ -213,7 +213,6 @@
 		public IEnumerator CacheBundle(string bundleName, int version)
 		{
 			if (!TGlobalSingleton<QnGlobals>.Instance.assetLoadingInterrupted){
-				Caching.CleanCache();
 				while (!Caching.ready) 
 				{
 					yield return null;
@@ -236,7 +235,7 @@
 					float timeout = 0;
 					float oldProgress = 0;
 
-					while (!www.isDone || www.progress != oldProgress && timeout <= TIMEOUT)
+					while ((!www.isDone || www.progress != oldProgress) && timeout <= TIMEOUT)
 					{
 						timeout += WAIT;
 

@@ -28,6 +28,7 @@ public class QnHoBar : QnBehaviour
             CROP_X_ID = Shader.PropertyToID("_FillX");
             _material = GetComponent<Image>().material;
             _material.SetFloat(CROP_X_ID, cropValue);
+            _initialized = true;
         }
     }
 

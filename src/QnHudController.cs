@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -718,9 +719,9 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		writer.WriteInt(_energyValue);
 		writer.WriteBool(_energyTimerActive);
 		writer.WriteInt(_energyTimerValue);
-		// The save time is stored as text in the current culture's default format. Deserialize
-		// parses it back with DateTime.Parse to work out offline energy regen.
-		writer.WriteString(DateTime.UtcNow.ToString());
+		// The save time is stored as text in the invariant culture's format. Deserialize parses it
+		// back the same way to work out offline energy regen.
+		writer.WriteString(DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
 		writer.WriteInt(_hintValue);
 		writer.WriteInt(_magnetValue);
 	}
@@ -758,7 +759,12 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		if (timerWasActive)
 		{
 			DateTime utcNow = DateTime.UtcNow;
-			DateTime dateTime = DateTime.Parse(savedTime);
+			DateTime dateTime;
+			// Saves from before the invariant format hold the device culture's format.
+			if (!DateTime.TryParse(savedTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
+			{
+				dateTime = DateTime.Parse(savedTime);
+			}
 			// A save time later than now, for example after a clock change, gives a negative
 			// elapsed value and so negative gains and remainders.
 			int elapsedSeconds = (int)(utcNow - dateTime).TotalSeconds;
@@ -824,7 +830,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 
 	public TMP_FontAsset GetFontObject(string fontName)
 	{
-		for (int i = 0; i < _fonts.Length; i++)
+		for (int i = 0; i < _fontsNames.Length; i++)
 		{
 			if (_fontsNames[i].CompareTo(fontName) == 0)
 			{
@@ -2677,7 +2683,11 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		// Hides after 1.5 s, then deactivates 1 s later so the hide animation can finish.
 		BlackNotification_Hide();
 		yield return new WaitForSeconds(1f);
-		_blackNotificationBar.Deactivate();
+		// A notification shown meanwhile keeps the bar.
+		if (!showingBlackNotification)
+		{
+			_blackNotificationBar.Deactivate();
+		}
 	}
 
 	public void BlackNotification_Hide()

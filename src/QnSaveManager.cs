@@ -153,14 +153,10 @@ public class QnSaveManager
             path.Append("/");
             path.Append(saveName);
             path.Append(".bgs");
-            // The old file is deleted first so a shorter buffer never leaves stale trailing bytes.
-            // A null buffer still produces an empty file.
-            if (System.IO.File.Exists(path.ToString()))
-            {
-                System.IO.File.Delete(path.ToString());
-            }
-
-            using (FileStream fs = System.IO.File.Create(path.ToString()))
+            // The new save is written beside the old one and only then takes its place, so a
+            // failed write leaves the old save. A null buffer still produces an empty file.
+            string tmpPath = path.ToString() + ".tmp";
+            using (FileStream fs = System.IO.File.Create(tmpPath))
                 using (BinaryWriter bw = new BinaryWriter(fs))
             {
                 if (saveState._state != null)
@@ -169,6 +165,11 @@ public class QnSaveManager
                 }
                 bw.Close();
             }
+            if (System.IO.File.Exists(path.ToString()))
+            {
+                System.IO.File.Delete(path.ToString());
+            }
+            System.IO.File.Move(tmpPath, path.ToString());
         }
         catch (Exception e)
         {
@@ -202,12 +203,8 @@ public class QnSaveManager
             path.Append("/");
             path.Append(saveName);
             path.Append(".bgs");
-            if (System.IO.File.Exists(path.ToString()))
-            {
-                System.IO.File.Delete(path.ToString());
-            }
-
-            using (FileStream fs = System.IO.File.Create(path.ToString()))
+            string tmpPath = path.ToString() + ".tmp";
+            using (FileStream fs = System.IO.File.Create(tmpPath))
             using (BinaryWriter bw = new BinaryWriter(fs))
             {
                 if (saveState._state != null)
@@ -216,6 +213,11 @@ public class QnSaveManager
                 }
                 bw.Close();
             }
+            if (System.IO.File.Exists(path.ToString()))
+            {
+                System.IO.File.Delete(path.ToString());
+            }
+            System.IO.File.Move(tmpPath, path.ToString());
         }
         catch (Exception e)
         {

@@ -287,7 +287,10 @@ public class SceneMgTangram : TSceneCode
 	/// </summary>
 	protected override void OnDestroy()
 	{
-		gameTypeBundle.Unload(true);
+		if (gameTypeBundle)
+		{
+			gameTypeBundle.Unload(true);
+		}
 
 		for (var i = 0; i < pieces.Length; i++)
 		{

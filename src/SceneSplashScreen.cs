@@ -228,7 +228,10 @@ public class SceneSplashScreen : MonoBehaviour
 
 	private IEnumerator _LoadLogoFromFile()
 	{
-		var fullPath = "file://" + Application.streamingAssetsPath + "/logo.png";
+		// On Android the streaming assets path is already a jar:file:// URL inside the package.
+		var fullPath = Application.streamingAssetsPath + "/logo.png";
+		if (!fullPath.Contains("://"))
+			fullPath = "file://" + fullPath;
 		Debug.Log("Load splash Image from Streaming assets: " + fullPath);
 
 		var localFile = new WWW(fullPath);
@@ -240,7 +243,7 @@ public class SceneSplashScreen : MonoBehaviour
 		}
 
 		// Without logo.png the splash sprite is left unchanged, but the timed sequence still runs.
-		if (File.Exists(Application.streamingAssetsPath + "/logo.png"))
+		if (localFile.error == null)
 		{
 			tex = new Texture2D(1, 1);
 			Debug.Log("localfile.texture: " + localFile.texture);

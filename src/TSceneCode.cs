@@ -204,12 +204,10 @@ public class TSceneCode : QnBehaviour
 #region Gameplay structure methods
 	public IEnumerator OnActionComplete(string id)
 	{
-		// This coroutine does not stop when gameplay is missing; it goes on after the yield and
-		// reaches gameplay below.
 		if(gameplay == null)
 		{
 			Debug.LogError("Gameplay not set in scene_code!");
-			yield return null;
+			yield break;
 		}
 		
 		_actionCompleted = true;
@@ -1487,11 +1485,15 @@ public class TSceneCode : QnBehaviour
 		// if it is first hand, substitute the last item with tutorial items so they are visible
 		if(TGlobalSingleton<QnGlobals>.Instance.hoTutorialCompleted == false)
 		{
-			// Starts at 4 because indices 0-3 hold the HUD items. A tutorial item deeper in the
-			// list is forced active and takes the first HUD slot that holds neither the other
-			// tutorial item nor the clue.
+			// Starts at 4 because indices 0-3 hold HUD items or hidden clues. A tutorial item that
+			// is not in a HUD slot yet is forced active and takes the first HUD slot that holds
+			// neither the other tutorial item nor the clue.
 			for(int i = 4; i < hoElements.Count; i++)
 			{
+				if(hoElements[i].state == QnHoItem.HoItemState.ACTIVE)
+				{
+					continue;
+				}
 				if(hoElements[i].name == _tutorialItem)
 				{
 					// store the state 
@@ -1503,20 +1505,19 @@ public class TSceneCode : QnBehaviour
 					{
 						if(hud.GetHoItemAtIndex(j) != game.GetLocalText(":ho_"+_tutorialItem2) && hud.GetHoItemAtIndex(j) != game.GetLocalText(":ho_"+_clueItem))
 						{
-							// Index j is used for both the HUD slot and hoElements. Disabling
-							// hoElements[j] relies on the first items in the list having filled
-							// slots in order, which breaks if a hidden clue item sat among the
-							// first entries.
-							hoElements[j].Disable();
+							// The item shown in slot j, found by the slot's plain name: a hidden
+							// clue item among the first entries shifts list indices from HUD slots.
+							QnHoItem slotItem = hoElements.Find(item => game.GetLocalText(":ho_"+item.name) == hud._hoItems[j].name);
+							slotItem.Disable();
 							// The displaced item inherits the tutorial item's old state, so a
 							// DISABLED tutorial item leaves its replacement out of the round.
 							if(state == QnHoItem.HoItemState.DISABLED)
 							{
-								hoElements[j].state = QnHoItem.HoItemState.DISABLED;
+								slotItem.state = QnHoItem.HoItemState.DISABLED;
 							}
 							else
 							{
-								hoElements[j].state = QnHoItem.HoItemState.VISIBLE;
+								slotItem.state = QnHoItem.HoItemState.VISIBLE;
 							}
 							hud.SetHoItem(j, game.GetLocalText(":ho_"+hoElements[i].name));
 							break;
@@ -1534,14 +1535,15 @@ public class TSceneCode : QnBehaviour
 					{
 						if(hud.GetHoItemAtIndex(j) != game.GetLocalText(":ho_"+_tutorialItem) && hud.GetHoItemAtIndex(j) != game.GetLocalText(":ho_"+_clueItem))
 						{
-							hoElements[j].Disable();
+							QnHoItem slotItem = hoElements.Find(item => game.GetLocalText(":ho_"+item.name) == hud._hoItems[j].name);
+							slotItem.Disable();
 							if(state == QnHoItem.HoItemState.DISABLED)
 							{
-								hoElements[j].state = QnHoItem.HoItemState.DISABLED;
+								slotItem.state = QnHoItem.HoItemState.DISABLED;
 							}
 							else
 							{
-								hoElements[j].state = QnHoItem.HoItemState.VISIBLE;
+								slotItem.state = QnHoItem.HoItemState.VISIBLE;
 							}
 							hud.SetHoItem(j, game.GetLocalText(":ho_"+hoElements[i].name));
 							break;
@@ -1920,8 +1922,8 @@ public class TSceneCode : QnBehaviour
 		{
 			for(int j = i+1; j < elements.Count; j++)
 			{
-				// This null check only runs when j exists, so a null last element is not caught.
-				if(elements[i] == null && i < elements.Count)
+				// This null check only runs when j exists, so a list of one null element is not caught.
+				if(elements[i] == null || elements[j] == null)
 				{
 					Debug.LogError("QnElementHolder for scene has not been updated. Game will Crash!");
 					return true;
@@ -1942,7 +1944,7 @@ public class TSceneCode : QnBehaviour
         {
 			if(!elements[i])
 			{
-				Debug.Log("nema "+elements[i].gameObject.name);
+				Debug.Log("nema "+i);
 				continue;
 			}
             if(elements[i].name == elementName)

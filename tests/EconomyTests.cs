@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -52,18 +53,23 @@ public class EconomyTests : GameTest
 		Hud.MaxEnergy = Hud.Energy = 30;
 		Hud.SpendEnergy(10);
 		EngineHost.RunFor(70f, 0.5f);
-		// The HUD's own save, its save time moved back as if the game had been closed since.
+		// The HUD's own save, its save time moved back as if the game had been closed since; the
+		// device's language changes in between.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		string now, save;
 		do
 		{
-			now = DateTime.UtcNow.ToString();
+			now = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
 			save = Written(w => Hud.Serialize(QnSaveState.SAVEGAME_VERSION, w));
 		}
-		while (now != DateTime.UtcNow.ToString());
-		string earlier = DateTime.Parse(now).AddSeconds(-secondsAgo).ToString();
+		while (now != DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
+		string earlier = DateTime.Parse(now, CultureInfo.InvariantCulture).AddSeconds(-secondsAgo).ToString(CultureInfo.InvariantCulture);
 		string closed = save.Replace(Written(w => w.WriteString(now)), Written(w => w.WriteString(earlier)));
 
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
 		Hud.Deserialize(QnSaveState.SAVEGAME_VERSION, new QnBinaryReader(new MemoryStream(Encoding.Latin1.GetBytes(closed)), null));
+		CultureInfo.CurrentCulture = culture;
 		EngineHost.Frame();
 
 		Assert.Equal(energy, Hud.Energy);

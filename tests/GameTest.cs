@@ -34,6 +34,7 @@ public abstract class GameTest : IDisposable
 		EngineHost.Logged -= Log.Add;
 		EngineHost.Reset();
 		EngineHost.ResourcesPath = null;
+		EngineHost.Platform = RuntimePlatform.WindowsEditor;
 		if (Directory.Exists(Root))
 		{
 			Directory.Delete(Root, true);

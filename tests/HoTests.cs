@@ -290,10 +290,16 @@ public class HoTests : GameTest
 	[Fact]
 	public void FirstRoundTutorialWalksItsStepsAndEndsWithTheRound()
 	{
-		RegisterHo(HO, typeof(SceneFrontOfTheHouse), 16);
-		EnterHo(HO, tutorial: true);
+		// The shuffle puts the hidden key first, the saw in the last HUD slot and the toolbox later.
+		RegisterHo(HO, typeof(SceneFrontOfTheHouse), 16, "key");
+		TapLocation(HO, tutorial: true);
+		UnityEngine.Random.InitState(545);
+		EngineHost.Click(Hud._hoSearch._qnLocationInfo.playButton.gameObject);
+		Assert.True(EngineHost.RunUntil(() => ActiveScene == HO, 10f));
+		EngineHost.RunFor(0.5f);
 		QnHoItem saw = Active.First(i => i.name == "saw");
 		QnHoItem toolbox = Active.First(i => i.name == "toolbox");
+		Assert.Equal(Active.Select(i => ":ho_" + i.name), Listed);
 		Assert.Contains(":ho_saw", Listed);
 		Assert.Contains(":ho_toolbox", Listed);
 		Assert.True(Hud.skipTutorialButton.IsVisible());

@@ -48,10 +48,12 @@ public class PuzzleServiceTests : GameTest
 		root.SetActive(true);
 	}
 
-	// The photo's prefab: one outline a piece, each with its own sprite and place.
+	// The photo's prefab: one outline a piece, each with its own sprite and place, after a frame
+	// that is no element.
 	private static GameObject Outlines(string photo)
 	{
 		GameObject prefab = new GameObject("t_" + photo);
+		GameHost.Child(prefab, "frame").AddComponent<SpriteRenderer>();
 		for (int i = 1; i <= 6; i++)
 		{
 			QnElement outline = Part(prefab, photo + "_" + i.ToString("D2"), 1.5f * i - 5.5f, 1.5f);
@@ -224,13 +226,16 @@ public class PuzzleServiceTests : GameTest
 	}
 
 	[Fact]
-	public void ChapterSwitchPreloadsEveryBundleAndStepsTheBarOnceMore()
+	public void ChapterSwitchPreloadsEveryUncachedBundleAndStepsTheBarOnceMore()
 	{
+		// The Windows player looks its cache up under the path it caches from, too.
+		EngineHost.Platform = RuntimePlatform.WindowsPlayer;
 		string[] bundles = ShipMarina();
 
 		Assert.True(EngineHost.RunUntil(() => ActiveScene == MARINA, 20f));
 		Assert.True(Game.ChapterPreloadOk);
-		Assert.Equal(bundles, Log.Where(l => l.StartsWith("www.assetBundle: ")).Select(l => l.Split(' ')[1]));
+		// Bundles that chapter 1 shares stay cached from the boot.
+		Assert.Equal(bundles.Except(GameHost.ChapterBundles(1)), Log.Where(l => l.StartsWith("www.assetBundle: ")).Select(l => l.Split(' ')[1]));
 		// Stepped bundles.Length + 1 times out of bundles.Length + 1.
 		Assert.Equal(1f, Hud._loadingBarFill._image.fillAmount, 3);
 	}
@@ -283,6 +288,9 @@ public class PuzzleServiceTests : GameTest
 		string local = Path.Combine(EngineHost.PersistentDataPath, "Player");
 		File.WriteAllBytes(Path.Combine(cloud, "GAMEGLOBALS.bgs"), new byte[] { 1, 2, 3 });
 		File.WriteAllBytes(Path.Combine(cloud, "purchasedFullGame.bgs"), new byte[] { 9 });
+		// Another profile whose name starts with this one's is left alone.
+		string other = Path.Combine(Bucket("FacebookSaves", "HI1", "Player2"), "01_00_castle_map.bgs");
+		File.WriteAllBytes(other, new byte[] { 5 });
 		AmazonS3Controller s3 = AmazonS3Controller.Instance;
 
 		s3.ListAllSaves();
@@ -291,6 +299,13 @@ public class PuzzleServiceTests : GameTest
 		Assert.False(File.Exists(Path.Combine(local, "purchasedFullGame.bgs")));
 		Assert.False(Globals.fullGamePurchased);
 		Assert.True(SceneSplashScreen.amazonCheckedForSaves);
+
+		// A listed save that is gone by the time it is fetched is skipped.
+		File.WriteAllBytes(Path.Combine(cloud, "APPGLOBALS.bgs"), new byte[] { 6 });
+		s3.ListAllSaves();
+		File.Delete(Path.Combine(cloud, "APPGLOBALS.bgs"));
+		EngineHost.RunFor(0.5f);
+		Assert.False(Logged("Exception"));
 
 		string upload = Path.Combine(Root, "APPGLOBALS.bgs");
 		File.WriteAllBytes(upload, new byte[] { 7 });
@@ -301,6 +316,7 @@ public class PuzzleServiceTests : GameTest
 		s3.DeleteAmazonSaves();
 		EngineHost.RunFor(0.5f);
 		Assert.Equal(new[] { "purchasedFullGame.bgs" }, Directory.GetFiles(cloud).Select(Path.GetFileName));
+		Assert.True(File.Exists(other));
 
 		File.WriteAllBytes(Path.Combine(Bucket("SplashScreen", "HI1"), "SplashImage.png"), Png);
 		string web = Path.Combine(EngineHost.WebFolder, "assets.example", "SplashScreen", "HI1");

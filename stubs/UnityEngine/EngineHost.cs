@@ -73,6 +73,7 @@ namespace UnityEngine
                 }
                 return _platform.Value;
             }
+            set => _platform = value;
         }
 
         // UNITY_SCREEN_WIDTH, default 1920.
