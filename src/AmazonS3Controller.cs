@@ -288,9 +288,9 @@ public class AmazonS3Controller : TGlobalSingleton<AmazonS3Controller>
             yield return new WaitForSeconds(1f / 100);
         }
         Texture2D tex = null;
-        WWW www = pictureExists ? new WWW(path) : null;
         if (pictureExists)
         {
+            WWW www = new WWW(path);
             while (!www.isDone)
             {
                 yield return null;

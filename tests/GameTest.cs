@@ -204,6 +204,12 @@ public abstract class GameTest : IDisposable
 	protected void EnterHo(string scene, string clue = null, bool tutorial = false)
 	{
 		TapLocation(scene, clue, tutorial);
+		PlayHo(scene);
+	}
+
+	/// <summary>Presses the location panel's play button; runs until the round runs.</summary>
+	protected void PlayHo(string scene)
+	{
 		EngineHost.Click(Hud._hoSearch._qnLocationInfo.playButton.gameObject);
 		Assert.True(EngineHost.RunUntil(() => ActiveScene == scene, 10f), scene + " opened");
 		EngineHost.RunFor(0.5f);

@@ -294,9 +294,7 @@ public class HoTests : GameTest
 		RegisterHo(HO, typeof(SceneFrontOfTheHouse), 16, "key");
 		TapLocation(HO, tutorial: true);
 		UnityEngine.Random.InitState(545);
-		EngineHost.Click(Hud._hoSearch._qnLocationInfo.playButton.gameObject);
-		Assert.True(EngineHost.RunUntil(() => ActiveScene == HO, 10f));
-		EngineHost.RunFor(0.5f);
+		PlayHo(HO);
 		QnHoItem saw = Active.First(i => i.name == "saw");
 		QnHoItem toolbox = Active.First(i => i.name == "toolbox");
 		Assert.Equal(Active.Select(i => ":ho_" + i.name), Listed);
