@@ -191,8 +191,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 	private int _energyTimerValue;
 
 	/// <summary>
-	/// Seconds per regenerated energy point. Deserialize, UpdateEnergy and EnergyTimer use the
-	/// literal 120 rather than this constant, so all of them must change together.
+	/// Seconds per regenerated energy point.
 	/// </summary>
 	private const int ENERGY_TIMER_STEP = 120;
 
@@ -768,13 +767,13 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 			// A save time later than now, for example after a clock change, gives a negative
 			// elapsed value and so negative gains and remainders.
 			int elapsedSeconds = (int)(utcNow - dateTime).TotalSeconds;
-			int gainedEnergy = elapsedSeconds / 120;
-			int remainder = elapsedSeconds % 120;
+			int gainedEnergy = elapsedSeconds / ENERGY_TIMER_STEP;
+			int remainder = elapsedSeconds % ENERGY_TIMER_STEP;
 			int remainingTimer = _energyTimerValue - remainder;
 			if (remainingTimer <= 0)
 			{
 				_energyValue++;
-				_energyTimerValue = 120 + remainingTimer;
+				_energyTimerValue = ENERGY_TIMER_STEP + remainingTimer;
 			}
 			else
 			{
@@ -1149,7 +1148,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 			// kept instead of restarting at 120.
 			if (_energyTimerValue == 0)
 			{
-				_energyTimerValue = 120;
+				_energyTimerValue = ENERGY_TIMER_STEP;
 			}
 			_energyTimerActive = true;
 			_timerHolder.SetActive(true);
@@ -1158,7 +1157,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 			InvokeRepeating("EnergyTimer", 0.0001f, 1f);
 			// Time until full, in seconds, assuming each point takes a whole 120 s. Example: 3 of
 			// 10 energy gives 7 * 120 = 840 s.
-			int delayInSeconds = (MAX_ENERGY - _energyValue) * 120;
+			int delayInSeconds = (MAX_ENERGY - _energyValue) * ENERGY_TIMER_STEP;
 			UTNotifications.Manager.Instance.ScheduleNotification(delayInSeconds, TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_title"), TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_text_energy"), 0, (IDictionary<string, string>)null, "default", 0);
 		}
 		else if (_energyValue >= MAX_ENERGY && _energyTimerActive)
@@ -1372,7 +1371,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 	{
 		// True only on the play that reached the fifth star, not on later replays that already had
 		// five.
-		return TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount > PreviousHoStars && TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount == 5;
+		return TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount > PreviousHoStars && TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount == QnGlobals.STARS_PER_LOCATION;
 	}
 
 	public void ShowHoScoreInfo(Objective ob)

@@ -124,9 +124,9 @@ public class SceneMainMenu : TSceneCode
 
         for (int i = chapterToCheck; i <= TGlobalSingleton<QnGlobals>.Instance.LastChapter; i++)
         {
-            // Cases absent from this map are skipped. Only state 0 is unlocked, so cases that are
+            // Cases absent from this map are skipped. Only locked cases are unlocked, so cases that are
             // already unlocked keep their state.
-            if (Element("case_" + i.ToString("D2")) && (int)Element("case_" + i.ToString("D2"))._qnCase.currentState == 0)
+            if (Element("case_" + i.ToString("D2")) && Element("case_" + i.ToString("D2"))._qnCase.currentState == QnCase.CaseState.LOCKED)
             {
                 Element("case_" + i.ToString("D2"))._qnCase.Unlock();
 

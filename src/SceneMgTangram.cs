@@ -204,9 +204,9 @@ public class SceneMgTangram : TSceneCode
 						break;
 				}
 
-				game.DisableInputFor(3.0f);
+				game.DisableInputFor(END_DELAY);
 				Element("ps_holder").Show(1.0f);
-				Invoke("ShowAward", 3.0f);
+				Invoke("ShowAward", END_DELAY);
 			}
 			else
 			{
