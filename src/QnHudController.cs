@@ -679,7 +679,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		{
 			musicOn = PlayerPrefs.GetInt("MusicOn");
 		}
-		Debug.Log((object)("MusicOn: " + musicOn));
+		Debug.Log("MusicOn: " + musicOn);
 		TGlobalSingleton<QnAudio>.Instance.SetMusicVolume(musicOn, 0.1f, true, false);
 	}
 
@@ -1011,7 +1011,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 			if (_hoItems[i].name == name)
 			{
 				UpdateHoItemTextRoutine(_hoItems[i], next);
-				if ((bool)nextSprite)
+				if (nextSprite)
 				{
 					UpdateHoItemSpriteRoutine(i, nextSprite);
 				}
@@ -1137,7 +1137,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		// Shown as "current/max". The fill is clamped so values above the cap still draw a full
 		// bar.
 		_energy.text = _energyValue + "/" + MAX_ENERGY;
-		float fillAmount = Mathf.Clamp01((float)_energyValue / (float)MAX_ENERGY);
+		float fillAmount = Mathf.Clamp01((float)_energyValue / MAX_ENERGY);
 		_energyBarFill.fillAmount = fillAmount;
 		// The countdown and the notification are set up only when the timer is not already
 		// running. A drop in energy while it runs neither resets the countdown nor reschedules the
@@ -1158,7 +1158,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 			// Time until full, in seconds, assuming each point takes a whole 120 s. Example: 3 of
 			// 10 energy gives 7 * 120 = 840 s.
 			int delayInSeconds = (MAX_ENERGY - _energyValue) * ENERGY_TIMER_STEP;
-			UTNotifications.Manager.Instance.ScheduleNotification(delayInSeconds, TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_title"), TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_text_energy"), 0, (IDictionary<string, string>)null, "default", 0);
+			UTNotifications.Manager.Instance.ScheduleNotification(delayInSeconds, TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_title"), TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_text_energy"), 0, null, "default", 0);
 		}
 		else if (_energyValue >= MAX_ENERGY && _energyTimerActive)
 		{
@@ -1213,7 +1213,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 	{
 		// A marker that is already hidden means any earlier hint has finished, so the particles
 		// are reset to the hint button first.
-		if ((bool)_hintMarker && !_hintMarker.gameObject.activeInHierarchy)
+		if (_hintMarker && !_hintMarker.gameObject.activeInHierarchy)
 		{
 			ResetHint();
 		}
@@ -1247,11 +1247,11 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		// Cancels the pending reset from SendHintTo when this is called early.
 		base.CancelInvoke("ResetHint");
 		_hintParticlesEmission.enabled = false;
-		if ((bool)_hint)
+		if (_hint)
 		{
 			_hintParticles.transform.position = _hint.transform.position;
 		}
-		if ((bool)_hintMarker && _hintMarker.gameObject.activeInHierarchy)
+		if (_hintMarker && _hintMarker.gameObject.activeInHierarchy)
 		{
 			_hintMarker.FadeOut(0.3f, 0f);
 		}
@@ -2311,7 +2311,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 	public void SetClueImage(Sprite clue)
 	{
 		_hoClueWindowItem._image.sprite = clue;
-		Debug.Log((object)("SPRITE: " + _hoClueWindowItem._image.sprite));
+		Debug.Log("SPRITE: " + _hoClueWindowItem._image.sprite);
 	}
 
 	public void ShowHoClueWindow(Sprite cluePopup, string title)
@@ -2387,7 +2387,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		loadingStep++;
 		// Each call advances one step out of val. Example: with val 4, the bar shows 0.25, 0.5,
 		// 0.75, 1.0. More calls than val go past a full bar.
-		_loadingBarFill._image.fillAmount = 1f / val * (float)loadingStep;
+		_loadingBarFill._image.fillAmount = 1f / val * loadingStep;
 	}
 
 	public void SetCollectionText(string scene)
@@ -2926,14 +2926,14 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 			musicOn = PlayerPrefs.GetInt("MusicOn");
 		}
 		TGlobalSingleton<QnAudio>.Instance.SetMusicVolume(0f, 0.1f, false, false);
-		Debug.Log((object)"Playing video");
+		Debug.Log("Playing video");
 		HideHUD();
 		_video.Show();
 		_videoPlayer.GetComponent<RawImage>().color = new Color(1f, 1f, 1f, 1f);
 		TGlobalSingleton<QnGame>.Instance.disabledInput = true;
 		_videoPlayer.targetCamera = Camera.main;
 		int clipIndex = ReturnClipNum(cutscene);
-		Debug.Log((object)("Playing video: " + cutscene + " file: " + _videoClips[clipIndex].name));
+		Debug.Log("Playing video: " + cutscene + " file: " + _videoClips[clipIndex].name);
 		_videoPlayer.source = VideoSource.VideoClip;
 		_videoPlayer.clip = _videoClips[clipIndex];
 		// Audio is routed through the video source only when music is on. Otherwise the clip plays
@@ -2957,7 +2957,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		// with timeouts.
 		_videoPlayer.Prepare();
 		_videoPlayer.Play();
-		Debug.Log((object)("Reached end of method, and I'm playing: " + _videoPlayer.isPlaying));
+		Debug.Log("Reached end of method, and I'm playing: " + _videoPlayer.isPlaying);
 	}
 
 	private IEnumerator _PlayVideo()
@@ -3000,7 +3000,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 			_videoPlayer.GetComponent<RawImage>().color = new Color(1f, 1f, 1f, 0f);
 			HideNotifyDialog();
 			TGlobalSingleton<QnGame>.Instance.CurrentSceneScript.SendMessage("OnCutsceneComplete");
-			Debug.Log((object)"Sending message to OnCutSceneComplete! ");
+			Debug.Log("Sending message to OnCutSceneComplete! ");
 		}
 		else
 		{

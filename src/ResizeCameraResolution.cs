@@ -12,7 +12,7 @@ public class ResizeCameraResolution : MonoBehaviour
         float targetaspect = 16.0f / 9.0f;
 
         // determine the game window's current aspect ratio
-        float windowaspect = (float)Display.main.systemWidth / (float)Display.main.systemHeight;
+        float windowaspect = (float)Display.main.systemWidth / Display.main.systemHeight;
 
         if (windowaspect > 1.4f)
             return;

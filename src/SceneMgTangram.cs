@@ -31,7 +31,7 @@ public class SceneMgTangram : TSceneCode
 	{
 		yield return StartCoroutine(game.assetBundleManager.GetAssetBundle("mg_tangram_" + photo, delegate(AssetBundle bundle) { gameTypeBundle = bundle; }, 3));
 
-		var gameType = (GameObject) Instantiate(gameTypeBundle.LoadAsset<GameObject>("t_" + photo));
+		var gameType = Instantiate(gameTypeBundle.LoadAsset<GameObject>("t_" + photo));
 
 		gameType.transform.SetParent(Element("photo_holder").transform);
 
