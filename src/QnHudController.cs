@@ -611,14 +611,13 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 		toBeContinuedScreen.Hide(0f, true);
 		// Each font is loaded from Resources at "Fonts/<name>/<name>" into the slot with the same
 		// index as its name.
-		string[] fontsNames = _fontsNames;
-		for (int i = 0; i < fontsNames.Length; i++)
+		for (int i = 0; i < _fontsNames.Length; i++)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append("Fonts/");
-			stringBuilder.Append(fontsNames[i]);
+			stringBuilder.Append(_fontsNames[i]);
 			stringBuilder.Append("/");
-			stringBuilder.Append(fontsNames[i]);
+			stringBuilder.Append(_fontsNames[i]);
 			_fonts[i] = Resources.Load<TMP_FontAsset>(stringBuilder.ToString());
 		}
 		// The flyaway pool is all children of _hoFlyawayHolder as they exist at Awake. Children
@@ -841,8 +840,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 
 	public void ShowMainMenuHUD()
 	{
-		GameObject[] mainMenu = _mainMenu;
-		foreach (GameObject gameObject in mainMenu)
+		foreach (GameObject gameObject in _mainMenu)
 		{
 			if (!(gameObject == null))
 			{
@@ -903,8 +901,7 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 
 	public void HideMainMenuHUD()
 	{
-		GameObject[] mainMenu = _mainMenu;
-		foreach (GameObject gameObject in mainMenu)
+		foreach (GameObject gameObject in _mainMenu)
 		{
 			if (!(gameObject == null) && gameObject.activeInHierarchy)
 			{
@@ -1956,14 +1953,12 @@ public class QnHudController : TPlainSingleton<QnHudController>, QnSerializable
 	/// </summary>
 	public bool UseHint()
 	{
-		bool result = true;
-		return result;
+		return true;
 	}
 
 	public bool UseMagnet()
 	{
-		bool result = true;
-		return result;
+		return true;
 	}
 
 	public void UpdateMagnetTime(int val)

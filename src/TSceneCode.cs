@@ -78,7 +78,7 @@ public class TSceneCode : QnBehaviour
 
 	protected void Awake()
     {
-		var camera = Camera.main.gameObject.AddComponent<ResizeCameraResolution>();
+		Camera.main.gameObject.AddComponent<ResizeCameraResolution>();
 
 		_activeObjective = null;
 		_clueItem = "";
@@ -147,8 +147,8 @@ public class TSceneCode : QnBehaviour
 					missclick.SetZ(49.0f);
 					missclick.horizontalStartOffset = 0.02f;
 					missclick.verticalStartOffset = 0.02f;
-					BoxCollider2D _missclickCollider = missclick.GetComponent<BoxCollider2D>();
-					_missclickCollider.size = new Vector2(Camera.main.orthographicSize * 2.0f * Camera.main.aspect, Camera.main.orthographicSize * 2.0f);
+					BoxCollider2D missclickCollider = missclick.GetComponent<BoxCollider2D>();
+					missclickCollider.size = new Vector2(Camera.main.orthographicSize * 2.0f * Camera.main.aspect, Camera.main.orthographicSize * 2.0f);
 				}
 			}
 			if(ElementExists(_activeSceneName) == false)
