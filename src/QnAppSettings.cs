@@ -50,8 +50,8 @@ public class QnAppSettings :  QnSerializable
         // on.
         if (PlayerPrefs.HasKey("SoundFXOn"))
         {
-            int tempMusic = PlayerPrefs.GetInt("SoundFXOn");
-            if (tempMusic <= 0)
+            int tempSound = PlayerPrefs.GetInt("SoundFXOn");
+            if (tempSound <= 0)
             {
                 soundEnabled = false;
                 TPlainSingleton<QnHudController>.Instance._sfxToggle.activated = false;

@@ -249,12 +249,12 @@ public class QnSaveManager
         {
             // Both the StringBuilder and the string concatenation give the same
             // root/profileName/saveName.bgs path.
-            String tmpPath = path + "/" + saveName + ".bgs";
-            if (File.Exists(tmpPath))
+            String filePath = path + "/" + saveName + ".bgs";
+            if (File.Exists(filePath))
             {
                 try
                 {
-                    saveState._state = File.ReadAllBytes(tmpPath);
+                    saveState._state = File.ReadAllBytes(filePath);
                 }
                 catch (Exception e)
                 {

@@ -32,7 +32,7 @@ public class TSceneCode : QnBehaviour
 	private Objective _activeObjective = null;
 	private bool _firstFrame = false;
 	private int _hoItemsFound = 0;
-	private float _lastHoItemFound = 0.0f;
+	private float _timeSinceHoItemFound = 0.0f;
 	private float _hintWobbleTimer = 0.0f;
 	protected QnGlobals.QnLocationInfo _hoStartInfo;
 	private QnElement _clueElement;
@@ -650,7 +650,7 @@ public class TSceneCode : QnBehaviour
 		{
 			if(!TPlainSingleton<QnHudController>.Instance.IsHoPaused())
 			{
-				_lastHoItemFound += Time.deltaTime;
+				_timeSinceHoItemFound += Time.deltaTime;
 				_hintWobbleTimer += Time.deltaTime;
 				_hoTime += Time.deltaTime;
 
@@ -662,10 +662,10 @@ public class TSceneCode : QnBehaviour
 					_hintWobbleTimer = 0.0f;
 				}
 
-				if(_lastHoItemFound > 3.0f && _comboMultiplier > 1)
+				if(_timeSinceHoItemFound > 3.0f && _comboMultiplier > 1)
 				{
 					_comboMultiplier = 1;
-					_lastHoItemFound = 0.0f;
+					_timeSinceHoItemFound = 0.0f;
 				}
 			}
 		
@@ -1276,7 +1276,7 @@ public class TSceneCode : QnBehaviour
 		TPlainSingleton<QnHudController>.Instance.UpdateHoScore(10000 * _comboMultiplier);
 		// The non-zero value marks that an item was just found. Update resets the multiplier to 1
 		// once this timer passes 3 seconds of unpaused time.
-		_lastHoItemFound = 0.01f;
+		_timeSinceHoItemFound = 0.01f;
 	}
 #endregion
 #region Virtual methods
